@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class ToolTipsControl : MonoBehaviour 
+{
+	public GameObject[] pages;
+
+	private int currentPage = 0;
+
+	void Awake() {
+		currentPage = 0;
+		ShowToolTip(0);
+	}
+
+	public void ShowToolTip(int page = 0) {
+		// The pages are found by child name ("1Page" for page 0), not through the pages array. A
+		// missing child throws.
+		GameObject popup = transform.Find(string.Format("{0}Page", page + 1)).gameObject;
+		popup.SetActive(true);
+		currentPage = page;
+	}
+
+	public void HideTip() {
+        gameObject.SetActive(false);
+        Scene.ChangeTo("IntroScene");
+	}
+
+	/// <summary>
+	/// There is no bounds check. Going past the last page or before the first fails in the lookup.
+	/// </summary>
+	public void ToggleNext(bool foward = true) {
+		if (foward) currentPage++;
+		else currentPage--;
+
+		ShowToolTip( currentPage );
+	}
+
+	// Update is called once per frame
+	void Update () {
+	}
+}
