@@ -8,12 +8,6 @@ using Holoville.HOTween;
 
 public class IntroSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 {
-	private enum GAME_MODE
-	{
-		NEW,
-		RESUME
-	}
-	
 	private enum SUDOKU_LEVEL
 	{
 		FLASH,

@@ -1,13 +1,10 @@
 using UnityEngine;
 using System;
-using RENTARA.GoogleAds;
 using System.Collections;
 using System.Collections.Generic;
 using Holoville.HOTween;
-using Holoville.HOTween.Core;
-using Holoville.HOTween.Plugins;
-using P31RestKit;
 using PriveLio;
+using PriveLio.Promotion;
 using PriveLio.Diagnostics;
 
 public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
@@ -243,7 +240,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         DWATTHelper.logEvent("stage", "start", Sudoku.LiveDifficulty.ToString());
         Sudoku.IsComplete = false;
 
-        if (mode == GAME_MODE.NEW_GAME)
+        if (mode == GAME_MODE.NEW)
         {
             Sudoku.SaveGame();
             difficultyNumber = (int)Sudoku.LiveDifficulty;

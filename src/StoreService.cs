@@ -5,7 +5,6 @@ using UnityEngine;
 using PriveLio;
 using PriveLio.Localization;
 using PriveLio.Diagnostics;
-using PriveLio.Coroutines;
 
 /// <summary>
 /// Entry points for buying shop items and restoring past purchases; each call reports its result

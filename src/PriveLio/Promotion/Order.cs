@@ -1,11 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.Advertisements;
 using PriveLio.Diagnostics;
 using JsonFx.Json;
-using PriveLio.CloudData;
 
 
 namespace PriveLio.Promotion
@@ -237,7 +235,7 @@ namespace PriveLio.Promotion
 				// shownCallback runs on the next frame, not inside this coroutine step.
 				if(shownCallback != null)
 					TaskManager.DoNextFrame(() => { shownCallback(); });
-				videoAd.Show(zone.GetCondition(), (bool success) => {
+				videoAd.Show(zone, (bool success) => {
 					Platform.SafeCallback(closeCallback);
 					ChangeStatus(Status.Init);
 				});

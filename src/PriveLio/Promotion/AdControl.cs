@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace PriveLio.Promotion
+{
+	/// <summary>
+	/// The share of the audio mix that belongs to the ad: the game's sound is lowered by it.
+	/// </summary>
+	public class AdControl
+	{
+		public float MixAudioVolume { get; private set; }
+
+		public void SetMixAudioVolume(float volume)
+		{
+			MixAudioVolume = Mathf.Clamp01(volume);
+			AudioListener.volume = 1f - MixAudioVolume;
+		}
+	}
+}
