@@ -384,6 +384,7 @@ namespace UnityEngine
             clock = realClock = 0;
             Time.deltaTime = 0;
             Time.timeScale = 1;
+            AudioListener.volume = 1;
             Application.loadedLevelName = "";
             Resources.clips.Clear();
             PlayerPrefs.Drop();
