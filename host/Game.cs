@@ -47,27 +47,24 @@ public class Game
         if (words.Length == 0 || Ended)
             return "";
         string arg = words.Length > 1 ? words[1].Trim() : null;
-        var output = new StringBuilder();
+        var output = new List<string>();
         try
         {
-            output.Append(Run(words[0].ToLowerInvariant(), arg));
+            output.Add(Run(words[0].ToLowerInvariant(), arg));
         }
         catch (Exception e)
         {
-            output.Append("error: " + e);
+            output.Add("error: " + e);
         }
         if (!Ended && Engine.QuitRequested)
         {
             Engine.Quit();
             Ended = true;
-            output.Append("the game has quit");
+            output.Add("the game has quit");
         }
-        foreach (var l in Engine.Log.Skip(logSeen).Where(l => l.StartsWith("ERROR: ")))
-        {
-            output.Append(output.Length > 0 ? "\n" : "").Append(l);
-        }
+        output.AddRange(Engine.Log.Skip(logSeen).Where(l => l.StartsWith("ERROR: ")));
         logSeen = Engine.Log.Count;
-        return output.ToString();
+        return string.Join("\n", output.Where(o => o.Length > 0));
     }
 
     string Run(string command, string arg)
@@ -86,8 +83,9 @@ public class Game
                 float seconds;
                 if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) || seconds < 0)
                     return "wait needs a number of seconds";
-                if (!paused)
-                    Engine.Run(seconds);
+                if (paused)
+                    return "the game is paused: no time passes";
+                Engine.Run(seconds);
                 return "";
             case "pause":
             case "resume":
@@ -227,7 +225,9 @@ public class Game
         if (scene != null)
         {
             Board(s, scene);
-            Texts(s, scene, "");
+            // On the game's board the texts are named from the theme they sit in.
+            var set = Objects(scene).FirstOrDefault(o => o.name == "TileBGSet");
+            Texts(s, set == null ? scene : set.transform.parent.gameObject, "");
         }
         foreach (var p in popups)
             Texts(s, p, p.name + ": ");
@@ -357,17 +357,19 @@ static class Program
 {
     static int Main(string[] args)
     {
-        string prefs = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".sudoku.prefs");
+        string prefs = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".sudoku-prefs.json");
         float aspect = 9f / 16f;
-        for (int i = 0; i < args.Length; i += 2)
+        for (int i = 0; i < args.Length; i++)
         {
-            if (args[i] == "--prefs" && i + 1 < args.Length)
-                prefs = args[i + 1];
+            if (args[i] == "--log")
+                Engine.LogToConsole = true;
+            else if (args[i] == "--prefs" && i + 1 < args.Length)
+                prefs = args[++i];
             else if (args[i] == "--aspect" && i + 1 < args.Length)
-                aspect = Game.ParseAspect(args[i + 1]);
+                aspect = Game.ParseAspect(args[++i]);
             else
             {
-                Console.Error.WriteLine("usage: host [--prefs FILE] [--aspect 9:16]\n" + Game.Help);
+                Console.Error.WriteLine("usage: host [--prefs FILE] [--aspect 9:16] [--log]\n" + Game.Help);
                 return 2;
             }
         }

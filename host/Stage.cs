@@ -17,8 +17,8 @@ static class Stage
 
     public static void Register()
     {
-        scoreEffect = Engine.Asset(() => Effect("ScoreEffect", true));
-        wrongEffect = Engine.Asset(() => Effect("WrongEffect", false));
+        scoreEffect = Engine.Asset(() => Effect("ScoreEffect", ""));
+        wrongEffect = Engine.Asset(() => Effect("WrongEffect", "MISS"));
         Engine.RegisterLevel("IntroScene", Intro);
         Engine.RegisterLevel("PuzzlePlayScene", Play);
         Func<GameObject>[] popups = { Exit, Lock, Resume, SelectTheme, Setting, Stats, Tip, Rate, Result };
@@ -79,6 +79,7 @@ static class Stage
         h.numbersLine2 = Line(root, "NumbersLine2", true);
         h.numbersLine3 = Line(root, "NumbersLine3", false);
         h.bottomLine = Node(root, "BottomLine");
+        Buttons(root, "", "BackBTN:OnClickBack MenuBTN:OnClickMenu");
         h.scoreEffect = scoreEffect;
         h.wrongEffect = wrongEffect;
         Node(root, "Recycler").AddComponent<Recycler>();
@@ -153,13 +154,11 @@ static class Stage
         return line;
     }
 
-    static GameObject Effect(string name, bool text)
+    // A floating text (the score gained, or the miss mark) that animates and destroys itself.
+    static GameObject Effect(string name, string text)
     {
         var go = new GameObject(name);
-        if (text)
-            Text(go, null);
-        else
-            go.AddComponent<tk2dSprite>();
+        Text(go, null, text);
         go.AddComponent<TextEffect>();
         return go;
     }

@@ -84,8 +84,11 @@ public static class Scene
             var scene = Handler<IGameScene>(CurrentScene());
             if (scene != null)
                 scene.OnLeaveScene();
+            // Only the old scene goes: objects made at run time (ad listeners, runners) stay.
+            if (current)
+                Object.DestroyImmediate(current);
             current = null;
-            Application.LoadLevel(name);
+            Application.LoadLevelAdditive(name);
         }, () =>
         {
             current = GameObject.Find(name);

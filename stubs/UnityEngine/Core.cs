@@ -34,10 +34,9 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
+        // Levels load additively here (Scene removes the old one itself), so every object outlives a load.
         public static void DontDestroyOnLoad(Object obj)
         {
-            var g = obj as GameObject ?? (obj as Component)?.gameObject;
-            if (g) g.transform.root.gameObject.keep = true;
         }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
@@ -50,7 +49,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> comps = new List<Component>();
-        internal bool active = true, asset, keep, dying;
+        internal bool active = true, asset, dying;
 
         public Transform transform { get; }
 
@@ -438,8 +437,6 @@ namespace UnityEngine
                 Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
                 return;
             }
-            foreach (var g in RootObjects.Where(g => !g.keep))
-                DestroyNow(g);
             Build(build);
             Application.loadedLevelName = name;
         }

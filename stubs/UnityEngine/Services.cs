@@ -119,9 +119,9 @@ namespace UnityEngine
         public static void OpenURL(string url) => Engine.OpenedUrls.Add(url);
 
         /// <summary>
-        /// Destroys the root objects not kept by DontDestroyOnLoad, then builds the level the host registered.
+        /// Builds the level the host registered beside the objects already there.
         /// </summary>
-        public static void LoadLevel(string name) => Engine.LoadLevel(name);
+        public static void LoadLevelAdditive(string name) => Engine.LoadLevel(name);
     }
 
     public static class Resources
