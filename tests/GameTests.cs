@@ -75,7 +75,7 @@ public abstract class Play : IDisposable
     protected void Finish(int misses = 0)
     {
         for (int i = 0; i < misses; i++)
-            Do("tap " + Cell(Empty()), "tap Number" + Wrong(Empty()));
+            Do("tap " + Cell(Empty(i)), "tap Number" + Wrong(Empty(i)), "tap " + Cell(Empty(i)));
         while (Sudoku.Puzzle.Contains(0))
             Fill(Empty());
         Do("wait 6");
@@ -195,5 +195,112 @@ public class MenuJobs : Play
         Assert.Contains(screen.Split('\n'), l => l.Contains("NORMAL/") && l.EndsWith("BestScore/Value: NONE"));
         Do("back");
         Assert.DoesNotContain("popup:", Screen);
+    }
+}
+
+public class PlayJobs : Play
+{
+    string Line(string start)
+    {
+        return Screen.Split('\n').First(l => l.StartsWith(start) || l.Contains("/" + start));
+    }
+
+    [Fact]
+    public void ARightDigitScoresAndAWrongOneCountsAMissAndLowersTheBonus()
+    {
+        NewGame("Easy");
+        int cell = Empty(), number = Sudoku.Solution[cell];
+        Do("tap " + Cell(cell), "tap Number" + Wrong(cell));
+        Assert.Equal(0, Sudoku.Puzzle[cell]);
+        Assert.Equal("misses: 1", Line("misses"));
+        Assert.Equal("ScorePanel/TimeBonus: X27", Line("ScorePanel/TimeBonus"));
+
+        Do("tap Number" + number);
+        Assert.Equal(number, Sudoku.Puzzle[cell]);
+        Assert.True(Sudoku.Score >= number * 27);
+        Assert.EndsWith("Score: " + Sudoku.Score.ToString("#,##0"), Line("ScorePanel/Score"));
+        Assert.Contains(number + "*", Screen.Split('\n')[3 + cell / 9 + cell / 27]);
+
+        Do("tap " + Cell(cell), "tap Number" + Wrong(cell));
+        Assert.Equal("misses: 1", Line("misses"));
+    }
+
+    [Fact]
+    public void NotesAreToggledOnAnEmptyCellAndClearedWhenItIsFilled()
+    {
+        NewGame("Easy");
+        int cell = Empty();
+        Do("tap " + Cell(cell), "tap ZNoteBTN");
+        Assert.Contains("note input: on", Screen);
+        Do("tap Number" + Wrong(cell), "tap Number" + Sudoku.Solution[cell], "tap Number" + Wrong(cell));
+        Assert.Equal(Sudoku.Solution[cell].ToString(), Sudoku.Memos[cell]);
+        Assert.Contains("notes: " + Cell(cell) + " " + Sudoku.Solution[cell], Screen);
+        Do("tap ZNoteBTN", "tap Number" + Sudoku.Solution[cell]);
+        Assert.DoesNotContain("notes:", Screen);
+    }
+
+    [Fact]
+    public void AHintInNormalModeMarksTheRightDigitAndCostsOne()
+    {
+        NewGame("Easy");
+        int cell = Empty();
+        Do("tap " + Cell(cell), "tap ZHintBTN");
+        Assert.Contains("Number" + Sudoku.Solution[cell] + "(hint)", Screen);
+        Assert.EndsWith("Count: 2", Line("Hint/ZHintBTN/Count"));
+        Assert.Equal(2, Wallet.GetItemCount("hint1"));
+    }
+
+    [Fact]
+    public void ReverseModeFillsCellsWithTheChosenDigitAndItsHintFillsACell()
+    {
+        Do("tap SettingBTN", "tap InputModeBTN", "tap CloseBTN");
+        NewGame("Easy");
+        int cell = Empty(), number = Sudoku.Solution[cell];
+        Do("tap Number" + number);
+        Assert.Contains("Number" + number + "(raised)", Screen);
+        Do("tap " + Cell(cell));
+        Assert.Equal(number, Sudoku.Puzzle[cell]);
+
+        cell = Empty();
+        Do("tap Number" + number, "tap ZHintBTN", "tap " + Cell(cell));
+        Assert.Equal(Sudoku.Solution[cell], Sudoku.Puzzle[cell]);
+        Assert.Equal(2, Wallet.GetItemCount("hint1"));
+    }
+
+    [Fact]
+    public void TheTimeBonusFallsEveryThirtyFourSeconds()
+    {
+        NewGame("Flash");
+        Do("wait 30");
+        Assert.Equal("ScorePanel/TimeBonus: X20", Line("ScorePanel/TimeBonus"));
+        Do("wait 40");
+        Assert.Equal(18, Sudoku.TimeBonus);
+        Assert.Equal("ScorePanel/TimeBonus: X18", Line("ScorePanel/TimeBonus"));
+    }
+
+    [Fact]
+    public void BackPauseAndQuitSaveTheGameAndARestartResumesIt()
+    {
+        NewGame("Easy");
+        Do("tap " + Cell(Empty()), "tap ZHintBTN");
+        Fill(Empty());
+        Do("pause");
+        Assert.Equal(Sudoku.Puzzle.Count(n => n != 0), PlayerPrefs.GetString("puzzle").Count(c => c != '0'));
+        Do("resume");
+        int cell = Empty();
+        Do("tap " + Cell(cell), "tap Number" + Wrong(cell));
+        Fill(cell);
+        Do("wait 3");
+        var puzzle = (int[])Sudoku.Puzzle.Clone();
+        float time = Sudoku.PlayTime;
+        Do("quit");
+
+        Start();
+        Assert.Contains("EasyBTN(pause easy)", Screen);
+        Do("tap EasyBTN");
+        Assert.Equal(puzzle, Sudoku.Puzzle);
+        Assert.Equal(1, Sudoku.MissCount);
+        Assert.True(Sudoku.PlayTime >= time);
+        Assert.EndsWith("Count: 2", Line("Hint/ZHintBTN/Count"));
     }
 }

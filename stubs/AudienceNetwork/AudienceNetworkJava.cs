@@ -1,79 +1,43 @@
-// Stand-in for the Audience Network Java plugin (interstitial and banner; each answers its Unity listener proxy a frame later)
+// Stand-in for the Audience Network Java plugin (interstitial and banner; each answers its Unity listener proxy a frame or more later)
 using System;
 using UnityEngine;
 
 namespace AudienceNetworkJava
 {
-    [JavaClass("audiencenetwork.UnityInterstitial")]
-    public class UnityInterstitial
+    /// <summary>
+    /// An ad of one placement; a load without a placement id fails.
+    /// </summary>
+    public abstract class Ad
     {
-        readonly string placementId;
-        readonly AndroidJavaProxy listener;
-        bool loaded;
+        protected readonly string placementId;
+        protected readonly AndroidJavaProxy listener;
+        protected bool loaded;
+        readonly string loadedEvent, errorEvent;
 
-        public UnityInterstitial(string placementId, AndroidJavaProxy listener)
+        protected Ad(string placementId, AndroidJavaProxy listener, string loadedEvent, string errorEvent)
         {
             this.placementId = placementId;
             this.listener = listener;
+            this.loadedEvent = loadedEvent;
+            this.errorEvent = errorEvent;
         }
 
         public void load()
         {
-            Plugin.Later(2, () =>
+            Later(2, () =>
             {
                 loaded = !string.IsNullOrEmpty(placementId);
-                Plugin.Tell(listener, loaded ? "onAdLoaded" : "onError", "no placement id");
+                if (loaded) Tell(loadedEvent);
+                else Tell(errorEvent, "no placement id");
             });
         }
 
-        // The ad is displayed, stays on screen for a second and is dismissed.
-        public void show()
+        protected void Tell(string method, params object[] args)
         {
-            if (!loaded)
-            {
-                Plugin.Later(2, () => Plugin.Tell(listener, "onError", "not loaded"));
-                return;
-            }
-            loaded = false;
-            Plugin.Later(2, () =>
-            {
-                Plugin.Tell(listener, "onInterstitialDisplayed");
-                Plugin.Later(30, () => Plugin.Tell(listener, "onInterstitialDismissed"));
-            });
-        }
-    }
-
-    [JavaClass("audiencenetwork.UnityBanner")]
-    public class UnityBanner
-    {
-        readonly string placementId;
-        readonly AndroidJavaProxy listener;
-        bool loaded;
-
-        public UnityBanner(string placementId, AndroidJavaProxy listener)
-        {
-            this.placementId = placementId;
-            this.listener = listener;
+            listener.Invoke(method, args);
         }
 
-        public void load()
-        {
-            Plugin.Later(2, () =>
-            {
-                loaded = !string.IsNullOrEmpty(placementId);
-                Plugin.Tell(listener, loaded ? "onBannerAdLoaded" : "onBannerError", "no placement id");
-            });
-        }
-
-        public void show()
-        {
-            Debug.Log("AudienceNetwork banner " + placementId + (loaded ? " shown" : " not loaded"));
-        }
-    }
-
-    static class Plugin
-    {
-        public static void Later(int frames, Action action)
+        protected static void Later(int frames, Action action)
         {
             Action hook = null;
             hook = () =>
@@ -84,11 +48,39 @@ namespace AudienceNetworkJava
             };
             Engine.FrameHooks.Add(hook);
         }
+    }
 
-        // Error methods take the message; the others take nothing.
-        public static void Tell(AndroidJavaProxy listener, string method, string error = null)
+    [JavaClass("audiencenetwork.UnityInterstitial")]
+    public class UnityInterstitial : Ad
+    {
+        public UnityInterstitial(string placementId, AndroidJavaProxy listener) : base(placementId, listener, "onAdLoaded", "onError") { }
+
+        // The ad is displayed, stays on screen for a second and is dismissed.
+        public void show()
         {
-            listener.Invoke(method, method.Contains("rror") ? new object[] { error } : new object[0]);
+            bool ready = loaded;
+            loaded = false;
+            Later(2, () =>
+            {
+                if (!ready)
+                {
+                    Tell("onError", "not loaded");
+                    return;
+                }
+                Tell("onInterstitialDisplayed");
+                Later(30, () => Tell("onInterstitialDismissed"));
+            });
+        }
+    }
+
+    [JavaClass("audiencenetwork.UnityBanner")]
+    public class UnityBanner : Ad
+    {
+        public UnityBanner(string placementId, AndroidJavaProxy listener) : base(placementId, listener, "onBannerAdLoaded", "onBannerError") { }
+
+        public void show()
+        {
+            Debug.Log("Audience Network banner " + placementId + (loaded ? " shown" : " not loaded"));
         }
     }
 }

@@ -60,7 +60,7 @@ namespace PriveLio.Promotion
 			if(onLoaded != null)
 				Loaded("fail");
 			else
-				OnInterstitialDismissed();
+				Closed();
 		}
 
 		public void OnAdLoaded()
@@ -70,18 +70,13 @@ namespace PriveLio.Promotion
 
 		public void OnInterstitialDisplayed()
 		{
-			Action cb = onShown;
+			Platform.SafeCallback(onShown);
 			onShown = null;
-			Platform.SafeCallback(cb);
 		}
 
 		public void OnInterstitialDismissed()
 		{
-			Action cb = onClose;
-			onClose = null;
-			if(cb == null)
-				return;
-			Platform.SafeCallback(cb);
+			Closed();
 			SendImpressionLog(clicked);
 		}
 
@@ -95,6 +90,13 @@ namespace PriveLio.Promotion
 			Action<string> cb = onLoaded;
 			onLoaded = null;
 			Platform.SafeCallback(cb, result);
+		}
+
+		private void Closed()
+		{
+			Action cb = onClose;
+			onClose = null;
+			Platform.SafeCallback(cb);
 		}
 	}
 
