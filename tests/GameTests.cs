@@ -33,7 +33,10 @@ public abstract class Play : IDisposable
     protected void Do(params string[] commands)
     {
         foreach (var command in commands)
-            Assert.Equal("", game.Execute(command));
+        {
+            var output = game.Execute(command);
+            Assert.True(output == "", command + ": " + output);
+        }
     }
 
     protected string Screen
@@ -59,6 +62,12 @@ public abstract class Play : IDisposable
     protected void NewGame(string level)
     {
         Do("tap " + level + "BTN");
+        CloseTip();
+    }
+
+    protected void CloseTip()
+    {
+        Do("wait 1");
         if (Screen.Contains("popup: TipPopup"))
             Do("tap CloseBTN");
         Assert.StartsWith("scene: PuzzlePlayScene\n", Screen);
@@ -120,8 +129,7 @@ public class MenuJobs : Play
             Do("tap BackBTN", "tap " + level + "BTN");
             Assert.Contains("popup: ResumePopup", Screen);
             Do("tap YesBTN");
-            if (Screen.Contains("popup: TipPopup"))
-                Do("tap CloseBTN");
+            CloseTip();
             Assert.Equal(level.ToUpperInvariant(), Sudoku.Difficulty.ToString());
             Assert.True(81 - Sudoku.Puzzle.Count(n => n == 0) >= givens);
             Assert.Contains("TimeBonus: " + bonus, Screen);
@@ -302,5 +310,187 @@ public class PlayJobs : Play
         Assert.Equal(1, Sudoku.MissCount);
         Assert.True(Sudoku.PlayTime >= time);
         Assert.EndsWith("Count: 2", Line("Hint/ZHintBTN/Count"));
+    }
+}
+
+public class ResultJobs : Play
+{
+    [Fact]
+    public void FinishedPuzzlesAreRecordedAndTwoCleanWinsUnlockNormal()
+    {
+        NewGame("Easy");
+        Finish();
+        var screen = Screen;
+        Assert.Contains("ResultPopup: Mistakes: 0", screen);
+        Assert.Contains("ResultPopup: Run: 1", screen);
+        Assert.Contains("ResultPopup: NewBestScore: NEW BEST", screen);
+        Assert.False(Sudoku.HasSavedGame);
+
+        var first = (int[])Sudoku.Puzzle.Clone();
+        Do("tap RestartBTN");
+        CloseTip();
+        Assert.NotEqual(first, Sudoku.Puzzle);
+        Assert.Contains(0, Sudoku.Puzzle);
+        Finish(1);
+        Assert.Contains("ResultPopup: Mistakes: 1", Screen);
+        Assert.Contains("ResultPopup: Run: 2", Screen);
+        Do("tap MainBTN");
+        if (Screen.Contains("popup: RatePopup"))
+            Do("tap CloseBTN");
+        Assert.StartsWith("scene: IntroScene\n", Screen);
+        Assert.Contains("NormalBTN(normal", Screen);
+        Assert.Contains("HardBTN(lock", Screen);
+    }
+
+    [Fact]
+    public void MoreThanThreeMissesFailAndBreakTheRun()
+    {
+        PlayerPrefs.SetString("FLASH", "False|900|3|3|50");
+        NewGame("Flash");
+        Finish(4);
+        var screen = Screen;
+        Assert.Contains("ResultPopup: Mistakes: 4", screen);
+        Assert.Contains("ResultPopup: Run: 3", screen);
+        Assert.DoesNotContain("NEW BEST", screen);
+        Assert.Equal(0, new Record(QQWing.SudokuBoard.DIFFICULTY.FLASH).RunCount);
+        Do("tap MainBTN");
+        Assert.StartsWith("scene: IntroScene\n", Screen);
+    }
+
+    [Fact]
+    public void TheRatePopupShowsAfterABestSecondWinOnceADayUntilRated()
+    {
+        // The next game made or resumed is a best score on a second clean win in a row.
+        void Best()
+        {
+            PlayerPrefs.SetString("EASY", "True|0|1|1|1000");
+        }
+
+        Best();
+        NewGame("Easy");
+        Finish();
+        Do("tap MainBTN");
+        Assert.Contains("popup: RatePopup", Screen);
+        Do("tap CloseBTN");
+        Assert.StartsWith("scene: IntroScene\n", Screen);
+
+        Best();
+        NewGame("Easy");
+        Finish();
+        Do("tap MainBTN");
+        Assert.DoesNotContain("RatePopup", Screen);
+
+        Option.ShowRatePopupDate = DateTime.Now.AddDays(-2).ToString("yyyy/MM/dd HH:mm:ss");
+        Best();
+        NewGame("Easy");
+        Finish();
+        Do("tap RestartBTN");
+        Assert.Contains("popup: RatePopup", Screen);
+        Do("tap RateBTN");
+        Assert.Contains("market://details?id=" + NativeInterface.GetBundleIdentifier(), Engine.OpenedUrls);
+        CloseTip();
+
+        Option.ShowRatePopupDate = "none";
+        Best();
+        Do("tap BackBTN", "tap EasyBTN");
+        Finish();
+        Do("tap MainBTN");
+        Assert.DoesNotContain("RatePopup", Screen);
+    }
+
+    [Fact]
+    public void TheResultAdShowsBeforeTheButtonsAnswerAndNotForAPlayerWhoRemovedAds()
+    {
+        NewGame("Flash");
+        Finish();
+        var appLovin = Context.BADManager.Orders.First(o => o.adNetwork == "AppLovin");
+        Assert.EndsWith(",1)", appLovin.ToString());
+        Assert.Contains("buttons: MainBTN, RestartBTN, RemoveAdsBTN", Screen);
+
+        Do("tap RemoveAdsBTN");
+        Assert.Contains(Engine.Log, l => l.Contains("adfree unpaid"));
+        Assert.False(PriveLio.Store.UncleBill.IsRich);
+        Assert.Contains("buttons: MainBTN, RestartBTN, RemoveAdsBTN", Screen);
+
+        BillingPlugin.ApproveNextPurchaseForTest();
+        Do("tap RemoveAdsBTN");
+        Assert.True(PriveLio.Store.UncleBill.IsRich);
+        Assert.Contains("AdfreeBTN", Screen);
+        Do("tap RestartBTN");
+        CloseTip();
+        Finish();
+        Assert.EndsWith(",1)", appLovin.ToString());
+        Assert.Contains("buttons: MainBTN, RestartBTN, AdfreeBTN", Screen);
+    }
+}
+
+public class PopupJobs : Play
+{
+    [Fact]
+    public void SettingsFlippedInTheMenuHoldInTheNextGameAndAfterARestart()
+    {
+        Do("tap SettingBTN", "tap AutoSelectBlockBTN", "tap AutoRemoveNotesBTN");
+        var screen = Screen;
+        Assert.Contains("AutoSelectBlockBTN: OFF", screen);
+        Assert.Contains("HighlightNotesBTN: ON", screen);
+        Do("back");
+        Assert.DoesNotContain("popup:", Screen);
+        Start();
+        Do("tap SettingBTN");
+        Assert.Contains("AutoRemoveNotesBTN: OFF", Screen);
+        Do("tap CloseBTN");
+
+        NewGame("Easy");
+        int cell = Empty();
+        Do("tap " + Cell(cell), "tap ZNoteBTN", "tap Number1", "tap Number1", "tap ZNoteBTN", "tap Number" + Sudoku.Solution[cell]);
+        Assert.Equal("1", Sudoku.Memos[cell]);
+        Assert.DoesNotContain("*", Screen.Split("notes):")[1].Split("misses")[0]);
+    }
+
+    [Fact]
+    public void InAGameSettingsSwitchTheInputModeAndTheTheme()
+    {
+        NewGame("Easy");
+        Do("tap MenuBTN", "tap InputModeBTN");
+        Assert.Contains("InputModeBTN: REVERSE", Screen);
+        Do("tap ThemeBTN");
+        Assert.Contains("popup: SelectTheme", Screen);
+        Do("tap ThemeOldBTN");
+        Assert.Contains("popup: SettingPopup", Screen);
+        Do("back");
+        Assert.StartsWith("scene: PuzzlePlayScene\n", Screen);
+        Assert.Contains("TimeBonus: x28", Screen);
+
+        int cell = Empty();
+        Do("tap Number" + Sudoku.Solution[cell], "tap " + Cell(cell));
+        Assert.Equal(Sudoku.Solution[cell], Sudoku.Puzzle[cell]);
+    }
+
+    [Fact]
+    public void TheTipPopupPagesAndTheClockStartsOnlyOnceItIsClosed()
+    {
+        Do("tap EasyBTN");
+        Assert.Contains("popup: TipPopup", Screen);
+        Do("wait 5");
+        Assert.Equal(0f, Sudoku.PlayTime);
+        Assert.Contains("buttons: NextBTN, CloseBTN", Screen);
+        Do("tap NextBTN");
+        Assert.Contains("PrevBTN", Screen);
+        Do("tap CloseBTN", "wait 2");
+        Assert.True(Sudoku.PlayTime >= 2);
+    }
+
+    [Fact]
+    public void ThePopupOnTopAloneTakesTheBackKey()
+    {
+        NewGame("Flash");
+        Do("tap MenuBTN", "tap ThemeBTN", "back");
+        Assert.Contains("popup: SettingPopup", Screen);
+        Do("back");
+        Assert.StartsWith("scene: PuzzlePlayScene\n", Screen);
+        Assert.DoesNotContain("popup:", Screen);
+        Do("back");
+        Assert.StartsWith("scene: IntroScene\n", Screen);
+        Assert.Contains("FlashBTN(pause flash)", Screen);
     }
 }

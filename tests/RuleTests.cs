@@ -42,6 +42,7 @@ public abstract class Fresh : IDisposable
     protected static void Generate(SudokuBoard.DIFFICULTY difficulty)
     {
         Sudoku.Generate(difficulty);
+        Sudoku.IsComplete = false;
         var until = DateTime.Now.AddSeconds(20);
         while (!Sudoku.Generated && DateTime.Now < until)
             Thread.Sleep(1);
@@ -155,6 +156,8 @@ public class PuzzleRules : Fresh
 
         PlayerPrefs.SetString("memo", "1|2");
         Assert.False(Sudoku.LoadSavedGame());
+        PlayerPrefs.SetString("memo", string.Join("|", Enumerable.Repeat("EMPTY", 81)));
+        Assert.True(Sudoku.LoadSavedGame());
 
         Sudoku.DeleteSavedGame();
         Assert.False(Sudoku.HasSavedGame);
