@@ -345,3 +345,37 @@ public class StoreRules : Fresh
         Assert.Equal(1, PlayerPrefs.GetInt("PriveLioPlatform.UncleBill.Restored"));
     }
 }
+
+public class AdRules : Fresh
+{
+    [Fact]
+    public void EveryNetworkOrderLoadsShowsClosesAndLoadsAgainUntilAdsAreRemoved()
+    {
+        Engine.Build(() =>
+        {
+            var boot = new GameObject("Boot");
+            Context.BADControl = new PriveLio.Promotion.AdControl();
+            Context.BADManager = boot.AddComponent<PriveLio.Promotion.AdManager>();
+        });
+        Engine.Run(1);
+        Assert.True(PriveLio.Promotion.AdManager.GetBannerHeightInPixel() > 0);
+        var results = new List<bool>();
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.True(Context.BADManager.IsPossibleToShowAd("YTIME"));
+            Context.BADManager.ShowAd("YTIME", true, results.Add);
+        }
+        Assert.False(Context.BADManager.IsPossibleToShowAd("YTIME"));
+        Engine.Run(4);
+        Assert.Equal(new[] { true, true, true }, results);
+        Assert.All(Context.BADManager.Orders.Where(o => o.adType != PriveLio.Promotion.AdManager.AdType.Banner),
+            o => Assert.EndsWith("/Loaded) ADN(" + o.adNetwork + ") ADT(" + o.adType + ") RLFS(2,2,0,1)", o.ToString()));
+
+        Wallet.Gain("adfree", 1);
+        Assert.False(Context.BADManager.IsPossibleToShowAd("YTIME"));
+        Context.BADManager.ShowAd("YTIME", true, results.Add);
+        Assert.False(results.Last());
+        Context.BADManager.ShowAd("NOWHERE", true, results.Add);
+        Assert.Equal(5, results.Count);
+    }
+}
