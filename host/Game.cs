@@ -232,6 +232,10 @@ public class Game
         foreach (var p in popups)
             Texts(s, p, p.name + ": ");
         Buttons(s, Layer());
+        // An ad on screen, with its order's counters (requests, loads, failed loads, shows).
+        if (PriveLio.Context.BADManager != null)
+            foreach (var order in PriveLio.Context.BADManager.Orders.Where(o => o.ToString().Contains("/Show)")))
+                s.Append("ad: ").AppendLine(order.ToString());
         if (NativeAlert.IsOpen)
             s.Append("alert: ").Append(NativeAlert.Title).Append(" - ").Append(NativeAlert.Message).AppendLine("   (alert ok|cancel)");
         return s.ToString().TrimEnd();

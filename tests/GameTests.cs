@@ -402,7 +402,14 @@ public class ResultJobs : Play
     public void TheResultAdShowsBeforeTheButtonsAnswerAndNotForAPlayerWhoRemovedAds()
     {
         NewGame("Flash");
-        Finish();
+        while (Sudoku.Puzzle.Contains(0))
+            Fill(Empty());
+        Do("wait 4.5");
+        var screen = Screen;
+        Assert.Contains("popup: ResultPopup", screen);
+        Assert.Contains("ad: OD(AL-INTER/Show) ADN(AppLovin) ADT(Interstitial) RLFS(1,1,0,1)", screen);
+        Assert.Contains("buttons: \n", screen);
+        Do("wait 2");
         var appLovin = Context.BADManager.Orders.First(o => o.adNetwork == "AppLovin");
         Assert.EndsWith(",1)", appLovin.ToString());
         Assert.Contains("buttons: MainBTN, RestartBTN, RemoveAdsBTN", Screen);

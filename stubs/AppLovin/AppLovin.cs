@@ -17,7 +17,7 @@ public static class AppLovin
 
     public static void PreloadInterstitial()
     {
-        Later(2, () =>
+        Engine.Later(2, () =>
         {
             preloaded = ready;
             Send(ready ? "LOADEDINTER" : "LOADINTERFAILED");
@@ -29,10 +29,10 @@ public static class AppLovin
     {
         if (!preloaded) return;
         preloaded = false;
-        Later(2, () =>
+        Engine.Later(2, () =>
         {
             Send("DISPLAYEDINTER");
-            Later(30, () => Send("HIDDENINTER"));
+            Engine.Later(30, () => Send("HIDDENINTER"));
         });
     }
 
@@ -40,17 +40,5 @@ public static class AppLovin
     {
         GameObject target = GameObject.Find(listener);
         if (target != null) target.SendMessage("onAppLovinEventReceived", ev);
-    }
-
-    static void Later(int frames, Action action)
-    {
-        Action hook = null;
-        hook = () =>
-        {
-            if (--frames > 0) return;
-            Engine.FrameHooks.Remove(hook);
-            action();
-        };
-        Engine.FrameHooks.Add(hook);
     }
 }

@@ -24,7 +24,7 @@ namespace AudienceNetworkJava
 
         public void load()
         {
-            Later(2, () =>
+            Engine.Later(2, () =>
             {
                 loaded = !string.IsNullOrEmpty(placementId);
                 if (loaded) Tell(loadedEvent);
@@ -35,18 +35,6 @@ namespace AudienceNetworkJava
         protected void Tell(string method, params object[] args)
         {
             listener.Invoke(method, args);
-        }
-
-        protected static void Later(int frames, Action action)
-        {
-            Action hook = null;
-            hook = () =>
-            {
-                if (--frames > 0) return;
-                Engine.FrameHooks.Remove(hook);
-                action();
-            };
-            Engine.FrameHooks.Add(hook);
         }
     }
 
@@ -60,7 +48,7 @@ namespace AudienceNetworkJava
         {
             bool ready = loaded;
             loaded = false;
-            Later(2, () =>
+            Engine.Later(2, () =>
             {
                 if (!ready)
                 {
@@ -68,7 +56,7 @@ namespace AudienceNetworkJava
                     return;
                 }
                 Tell("onInterstitialDisplayed");
-                Later(30, () => Tell("onInterstitialDismissed"));
+                Engine.Later(30, () => Tell("onInterstitialDismissed"));
             });
         }
     }

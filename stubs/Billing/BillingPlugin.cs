@@ -29,29 +29,17 @@ public static class BillingPlugin
             PlayerPrefs.Save();
         }
         Debug.Log("BillingPlugin.Purchase " + productId + (paid ? " paid" : " unpaid"));
-        NextFrame(() => callback(paid));
+        Engine.Later(1, () => callback(paid));
     }
 
     public static void QueryPurchases(Action<string[]> callback)
     {
         string[] bought = Owned();
-        NextFrame(() => callback(bought));
+        Engine.Later(1, () => callback(bought));
     }
 
     static string[] Owned()
     {
         return PlayerPrefs.GetString(Key, "").Split(',', StringSplitOptions.RemoveEmptyEntries);
-    }
-
-    // Runs once on the next frame hook, then removes itself.
-    static void NextFrame(Action action)
-    {
-        Action hook = null;
-        hook = () =>
-        {
-            Engine.FrameHooks.Remove(hook);
-            action();
-        };
-        Engine.FrameHooks.Add(hook);
     }
 }

@@ -394,6 +394,21 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) => keysNext.Add(key);
 
         /// <summary>
+        /// Runs action once, frames frames from now: how the plugin stand-ins answer later, as a device does.
+        /// </summary>
+        public static void Later(int frames, Action action)
+        {
+            Action hook = null;
+            hook = () =>
+            {
+                if (--frames > 0) return;
+                FrameHooks.Remove(hook);
+                action();
+            };
+            FrameHooks.Add(hook);
+        }
+
+        /// <summary>
         /// Objects made inside get Awake and OnEnable after build returns, so their fields can be wired first.
         /// </summary>
         public static void Build(Action build)
