@@ -332,7 +332,9 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         UpdateMissCount(false);
 
         ResetInputMode();
-        // Ticks once a second after a half-second delay; OnLeaveScene cancels it.
+        // Ticks once a second after a half-second delay; OnLeaveScene cancels it. A theme change
+        // comes here again, so the running tick is cancelled first and never doubles.
+        CancelInvoke("UpdateTimer");
         InvokeRepeating("UpdateTimer", 0.5f, 1.0f);
     }
 
@@ -403,7 +405,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
     public void SetHintButtonSprite()
     {
         String inputMode = PlayerPrefs.GetString("InputMode", "Normal");
-        if (inputMode.Equals("Normal"))
+        if (inputMode.Equals("Reverse"))
         {
             SetHintActive(true);
         }

@@ -261,8 +261,8 @@ public class PlayJobs : Play
     [Fact]
     public void ReverseModeFillsCellsWithTheChosenDigitAndItsHintFillsACell()
     {
-        Do("tap SettingBTN", "tap InputModeBTN", "tap CloseBTN");
         NewGame("Easy");
+        Do("tap MenuBTN", "tap InputModeBTN", "tap CloseBTN");
         int cell = Empty(), number = Sudoku.Solution[cell];
         Do("tap Number" + number);
         Assert.Contains("Number" + number + "(raised)", Screen);
@@ -467,10 +467,8 @@ public class PopupJobs : Play
         Do("back");
         Assert.StartsWith("scene: PuzzlePlayScene\n", Screen);
         Assert.Contains("TimeBonus: x28", Screen);
-
-        int cell = Empty();
-        Do("tap Number" + Sudoku.Solution[cell], "tap " + Cell(cell));
-        Assert.Equal(Sudoku.Solution[cell], Sudoku.Puzzle[cell]);
+        Do("wait 34");
+        Assert.Contains("TimeBonus: x27", Screen);
     }
 
     [Fact]
