@@ -161,6 +161,26 @@ public class MenuJobs : Play
     }
 
     [Fact]
+    public void EveryTransitionLeavesOneSceneAndEntersTheNext()
+    {
+        try
+        {
+            foreach (var transition in new ITransition[] { new DelayTransition(), new SpotlightTransition() })
+            {
+                Scene.Transition = transition;
+                NewGame("Flash");
+                Do("tap BackBTN");
+                Assert.StartsWith("scene: IntroScene\n", Screen);
+                Assert.Single(Engine.RootObjects, r => r.name == "PuzzlePlayScene" || r.name == "IntroScene");
+            }
+        }
+        finally
+        {
+            Scene.Transition = new FadeTransition();
+        }
+    }
+
+    [Fact]
     public void TheExitPopupClosesOnNoAndQuitsOnYes()
     {
         Do("back");

@@ -6,18 +6,7 @@ using UnityEngine;
 
 namespace Holoville.HOTween
 {
-    public enum LoopType { Restart, Yoyo }
-
-    // Linear, then In, Out and InOut of each curve family, in the order Eases.In numbers them.
-    public enum EaseType
-    {
-        Linear,
-        EaseInSine, EaseOutSine, EaseInOutSine, EaseInQuad, EaseOutQuad, EaseInOutQuad,
-        EaseInCubic, EaseOutCubic, EaseInOutCubic, EaseInQuart, EaseOutQuart, EaseInOutQuart,
-        EaseInQuint, EaseOutQuint, EaseInOutQuint, EaseInExpo, EaseOutExpo, EaseInOutExpo,
-        EaseInCirc, EaseOutCirc, EaseInOutCirc, EaseInElastic, EaseOutElastic, EaseInOutElastic,
-        EaseInBack, EaseOutBack, EaseInOutBack, EaseInBounce, EaseOutBounce, EaseInOutBounce
-    }
+    public enum EaseType { EaseOutQuad, EaseOutQuart, EaseOutBack }
 
     public class TweenDelegate
     {
@@ -27,54 +16,31 @@ namespace Holoville.HOTween
 
     public class TweenEvent
     {
-        public readonly ABSTweenComponent tween;
         public readonly object[] parms;
-        internal TweenEvent(ABSTweenComponent t, object[] p) { tween = t; parms = p; }
+        internal TweenEvent(object[] p) { parms = p; }
     }
 
     static class Eases
     {
-        internal static Func<float, float> Get(EaseType t)
-        {
-            int f = ((int)t - 1) / 3, k = ((int)t - 1) % 3;
-            if (t == EaseType.Linear) return x => x;
-            if (k == 0) return x => In(f, x);
-            if (k == 1) return x => 1 - In(f, 1 - x);
-            return x => x < .5f ? In(f, 2 * x) / 2 : 1 - In(f, 2 - 2 * x) / 2;
-        }
+        // Each is an Out curve: the In curve of its family, run backwards.
+        internal static Func<float, float> Get(EaseType t) => x => 1 - In(t, 1 - x);
 
-        static float In(int f, float x) => f switch
-        {
-            0 => 1 - MathF.Cos(x * MathF.PI / 2),
-            < 5 => MathF.Pow(x, f + 1),
-            5 => x <= 0 ? 0 : MathF.Pow(2, 10 * x - 10),
-            6 => 1 - MathF.Sqrt(1 - x * x),
-            7 => 1 - Elastic(1 - x, 1, .3f),
-            8 => x * x * (2.70158f * x - 1.70158f),
-            _ => 1 - Bounce(1 - x)
-        };
+        static float In(EaseType t, float x) =>
+            t == EaseType.EaseOutBack ? x * x * (2.70158f * x - 1.70158f) : MathF.Pow(x, t == EaseType.EaseOutQuad ? 2 : 4);
 
         // Out-curve that overshoots and settles; a: amplitude (>= 1, in units of the change), p: period as a part of the duration.
         internal static float Elastic(float x, float a, float p) =>
             1 + a * MathF.Pow(2, -10 * x) * MathF.Sin((x - p / (2 * MathF.PI) * MathF.Asin(1 / a)) * 2 * MathF.PI / p);
-
-        static float Bounce(float x)
-        {
-            int i = x < 1 / 2.75f ? 0 : x < 2 / 2.75f ? 1 : x < 2.5f / 2.75f ? 2 : 3;
-            x -= new[] { 0, 1.5f, 2.25f, 2.625f }[i] / 2.75f;
-            return 7.5625f * x * x + new[] { 0, .75f, .9375f, .984375f }[i];
-        }
     }
 
     public abstract class ABSTweenComponentParms<T> where T : ABSTweenComponentParms<T>
     {
         internal float delay;
-        internal Action<ABSTweenComponent> onStart, onComplete;
+        internal Action onComplete;
 
         public T Delay(float seconds) { delay = seconds; return (T)this; }
-        // Callbacks without parameters come in through HOTween's extension methods, so that `delegate { }` picks these.
-        public T OnStart(TweenDelegate.TweenCallbackWParms f, params object[] parms) { onStart = c => f(new TweenEvent(c, parms)); return (T)this; }
-        public T OnComplete(TweenDelegate.TweenCallbackWParms f, params object[] parms) { onComplete = c => f(new TweenEvent(c, parms)); return (T)this; }
+        // A callback without parameters comes in through HOTween's extension method, so that `delegate { }` picks it.
+        public T OnComplete(TweenDelegate.TweenCallbackWParms f, params object[] parms) { onComplete = () => f(new TweenEvent(parms)); return (T)this; }
     }
 
     public class SequenceParms : ABSTweenComponentParms<SequenceParms> { }
@@ -83,13 +49,9 @@ namespace Holoville.HOTween
     {
         internal readonly List<Slot> props = new List<Slot>();
         internal Func<float, float> ease = Eases.Get(EaseType.EaseOutQuad);
-        internal int loops = 1;
-        internal LoopType loopType;
 
         public TweenParms Prop(string name, object value, bool relative = false) { props.Add(new Slot { name = name, value = value, rel = relative }); return this; }
         public TweenParms Ease(EaseType t) { ease = Eases.Get(t); return this; }
-        // loops < 0 repeats for ever.
-        public TweenParms Loops(int loops, LoopType type = LoopType.Restart) { this.loops = loops; loopType = type; return this; }
     }
 
     // One tweened member: found by name on the target, its value split into floats.
@@ -145,34 +107,32 @@ namespace Holoville.HOTween
     {
         internal float delay, time;
         internal bool started, done, dead, owned;
-        internal Action<ABSTweenComponent> onStart, onComplete;
+        internal Action onComplete;
 
         internal abstract float Length { get; }
         internal float Total => delay + Length;
         internal virtual void Begin() { }
         // x: time since the delay ended; end: go to the very end. False when the target is gone.
         internal abstract bool Seek(float x, bool end);
-        internal abstract int Finish(object target, bool kill);
+        internal abstract int Finish(object target);
 
         internal void Use<T>(ABSTweenComponentParms<T> p) where T : ABSTweenComponentParms<T>
         {
             if (p == null) return;
             delay = p.delay;
-            onStart = p.onStart;
             onComplete = p.onComplete;
         }
 
         internal void Goto(float t, bool force = false)
         {
             if (done || t < delay && !force) return;
-            if (!started) { started = true; Begin(); onStart?.Invoke(this); }
+            if (!started) { started = true; Begin(); }
             bool end = force || t - delay >= Length;
             if (!Seek(t - delay, end)) dead = done = true;
-            else if (end) { done = true; onComplete?.Invoke(this); }
+            else if (end) { done = true; onComplete?.Invoke(); }
         }
 
         public void Play() => HOTween.Run(this);
-        public void Kill() => done = true;
     }
 
     public class Tweener : ABSTweenComponent
@@ -182,8 +142,6 @@ namespace Holoville.HOTween
         readonly bool from;
         readonly List<Slot> props;
         readonly Func<float, float> ease;
-        readonly int loops;
-        readonly LoopType loopType;
 
         internal Tweener(object target, float duration, TweenParms p, bool from, Func<float, float> ease = null)
         {
@@ -191,8 +149,6 @@ namespace Holoville.HOTween
             dur = duration;
             this.from = from;
             this.ease = ease ?? p.ease;
-            loops = p.loops;
-            loopType = p.loopType;
             Use(p);
             props = p.props.ConvertAll(s => s.Bind(target)).FindAll(s => s != null);
             // From: the start value is set at once, the tween runs back to the present one.
@@ -201,7 +157,7 @@ namespace Holoville.HOTween
         }
 
         bool Dead => target is UnityEngine.Object o && !o;
-        internal override float Length => dur <= 0 ? 0 : loops < 0 ? float.PositiveInfinity : dur * loops;
+        internal override float Length => dur <= 0 ? 0 : dur;
 
         internal override void Begin()
         {
@@ -211,22 +167,15 @@ namespace Holoville.HOTween
         internal override bool Seek(float x, bool end)
         {
             if (Dead) return false;
-            float p = loopType == LoopType.Yoyo && loops > 0 && loops % 2 == 0 ? 0 : 1;
-            if (!end)
-            {
-                float c = x / dur;
-                int n = (int)c;
-                c -= n;
-                p = ease(loopType == LoopType.Yoyo && n % 2 == 1 ? 1 - c : c);
-            }
+            float p = end ? 1 : ease(x / dur);
             foreach (var s in props) s.Set(target, p);
             return true;
         }
 
-        internal override int Finish(object t, bool kill)
+        internal override int Finish(object t)
         {
             if (done || target != t) return 0;
-            if (kill) done = true; else Goto(0, true);
+            Goto(0, true);
             return 1;
         }
     }
@@ -263,10 +212,10 @@ namespace Holoville.HOTween
             return true;
         }
 
-        internal override int Finish(object t, bool kill)
+        internal override int Finish(object t)
         {
             int n = 0;
-            foreach (var e in items) n += e.Value.Finish(t, kill);
+            foreach (var e in items) n += e.Value.Finish(t);
             return n;
         }
     }
@@ -287,19 +236,14 @@ namespace Holoville.HOTween
                 x => Eases.Elastic(x, MathF.Max(1, amplitude), period > 0 ? period / duration : .3f));
 
         // Every tween on target (also inside sequences) jumps to its end and fires its OnComplete.
-        public static int Complete(object target) => Each(target, false);
-        // Every tween on target stops where it is, without callbacks.
-        public static int Kill(object target) => Each(target, true);
-
-        public static T OnStart<T>(this T p, TweenDelegate.TweenCallback f) where T : ABSTweenComponentParms<T> => p.OnStart(e => f());
-        public static T OnComplete<T>(this T p, TweenDelegate.TweenCallback f) where T : ABSTweenComponentParms<T> => p.OnComplete(e => f());
-
-        static int Each(object t, bool kill)
+        public static int Complete(object target)
         {
             int n = 0;
-            foreach (var c in active.ToArray()) n += c.Finish(t, kill);
+            foreach (var c in active.ToArray()) n += c.Finish(target);
             return n;
         }
+
+        public static T OnComplete<T>(this T p, TweenDelegate.TweenCallback f) where T : ABSTweenComponentParms<T> => p.OnComplete(e => f());
 
         internal static void Run(ABSTweenComponent c)
         {

@@ -18,8 +18,6 @@ namespace QQWing
         public int[] solution = new int[BOARD_SIZE];
 
         readonly Random random = new Random();
-        // Kept for the caller; this solver does not rate puzzles, so it records no steps.
-        bool recordHistory;
 
         // Search state: the grid and the digits used per row, column and box (bit d = digit d).
         readonly int[] grid = new int[BOARD_SIZE];
@@ -28,9 +26,9 @@ namespace QQWing
         int found, limit;
         bool shuffle;
 
+        // This solver does not rate puzzles, so it records no steps.
         public void SetRecordHistory(bool record)
         {
-            recordHistory = record;
         }
 
         public int GetGivenCount()

@@ -53,9 +53,7 @@ namespace UnityEngine
         }
 
         public void Call(string methodName, params object[] args) => Run(methodName, args, false);
-        public T Call<T>(string methodName, params object[] args) => Convert<T>(Run(methodName, args, false));
         public void CallStatic(string methodName, params object[] args) => Run(methodName, args, true);
-        public T CallStatic<T>(string methodName, params object[] args) => Convert<T>(Run(methodName, args, true));
 
         public void Dispose() { }
 
@@ -75,14 +73,6 @@ namespace UnityEngine
 
         internal static bool Fits(ParameterInfo[] ps, object[] args) =>
             ps.Length == args.Length && ps.Zip(args, (p, a) => a == null ? !p.ParameterType.IsValueType : p.ParameterType.IsInstanceOfType(a)).All(ok => ok);
-
-        internal static T Convert<T>(object r)
-        {
-            if (r is T t) return t;
-            if (r != null && typeof(T) == typeof(AndroidJavaObject)) return (T)(object)Wrap(r);
-            if (r is IConvertible) return (T)System.Convert.ChangeType(r, typeof(T));
-            return default;
-        }
 
         // Looks through the loaded assemblies that can see this one.
         static Type Find(string name)

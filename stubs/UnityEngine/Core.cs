@@ -28,20 +28,15 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().Name + ")";
 
-        public static Object Instantiate(Object original) => Engine.Clone(original, null, default);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, default);
-        public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
+        public static void Destroy(Object obj) => Engine.Destroy(obj);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
         // Levels load additively here (Scene removes the old one itself), so every object outlives a load.
         public static void DontDestroyOnLoad(Object obj)
         {
         }
-
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object FindObjectOfType(Type type) =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.comps.Prepend<Object>(g)).FirstOrDefault(type.IsInstanceOfType);
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -106,7 +101,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             Engine.Send(this, methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => Engine.Send(this, methodName, null, options);
 
         /// <summary>
         /// An active object by name, or by hierarchy path when the name holds '/'.
@@ -136,13 +130,8 @@ namespace UnityEngine
         public Collider collider => GetComponent<Collider>();
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            go.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
+        public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -165,7 +154,7 @@ namespace UnityEngine
     /// World position and scale compose the parents' (rotation is not composed into position);
     /// world Euler angles add up the parents'.
     /// </summary>
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform up;
@@ -179,7 +168,6 @@ namespace UnityEngine
             get => localEuler;
             set => localEuler = Quaternion.Euler(value).eulerAngles;
         }
-        public Quaternion localRotation { get => Quaternion.Euler(localEuler); set => localEuler = value.eulerAngles; }
         public Vector3 eulerAngles
         {
             get => up is null ? localEuler : Quaternion.Euler(up.eulerAngles + localEuler).eulerAngles;
@@ -231,10 +219,8 @@ namespace UnityEngine
             p?.children.Add(this);
         }
 
-        public Transform root => up is null ? this : up.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         /// <summary>
         /// A child by name, or a descendant by a path such as "a/b"; inactive ones are found too.
@@ -258,14 +244,11 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Call(this, methodName, time, -1));
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Engine.invokes.Add(new Engine.Call(this, methodName, time, repeatRate));
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.target == (object)this);
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName);
-        public bool IsInvoking() => Engine.invokes.Any(i => i.target == (object)this);
-        public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.target == (object)this && i.method == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
 
-        public Coroutine StartCoroutine(string methodName, object value = null)
+        public Coroutine StartCoroutine(string methodName)
         {
             var m = Engine.Methods(GetType(), methodName).FirstOrDefault(x => typeof(IEnumerator).IsAssignableFrom(x.ReturnType));
             if (m == null)
@@ -273,7 +256,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            var args = m.GetParameters().Length == 0 ? null : new[] { value };
+            var args = m.GetParameters().Length == 0 ? null : new object[1];
             return StartCoroutine((IEnumerator)m.Invoke(this, args), methodName);
         }
 
@@ -291,8 +274,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) => Stop(c => c.method == methodName);
-        public void StopCoroutine(IEnumerator routine) => Stop(c => c.routine == routine);
-        public void StopCoroutine(Coroutine routine) => Stop(c => c == routine);
         public void StopAllCoroutines() => Stop(c => true);
 
         void Stop(Func<Coroutine, bool> which)
@@ -300,8 +281,6 @@ namespace UnityEngine
             foreach (var c in Engine.coroutines.Where(c => c.owner == (object)this && which(c)).ToArray())
                 c.Stop();
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public sealed class Coroutine
@@ -384,7 +363,6 @@ namespace UnityEngine
             Time.deltaTime = 0;
             Time.timeScale = 1;
             AudioListener.volume = 1;
-            Application.loadedLevelName = "";
             Resources.clips.Clear();
             PlayerPrefs.Drop();
         }
@@ -453,7 +431,6 @@ namespace UnityEngine
                 return;
             }
             Build(build);
-            Application.loadedLevelName = name;
         }
 
         public static void Run(float seconds)
@@ -575,9 +552,6 @@ namespace UnityEngine
 
         internal static Component Add(GameObject g, Type type)
         {
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (t != null && g.GetComponent(t) == null) Add(g, t);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = g;
             g.comps.Add(c);
@@ -661,9 +635,9 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + name + " has no receiver!");
         }
 
-        internal static void Destroy(Object o, float t)
+        internal static void Destroy(Object o)
         {
-            if (o is GameObject || o is Component) doomed.Add((o, clock + t));
+            if (o is GameObject || o is Component) doomed.Add((o, clock));
             else if (!(o is null)) o.destroyed = true;
         }
 

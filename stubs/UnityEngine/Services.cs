@@ -12,10 +12,10 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static void Log(object message, Object context = null) => Write("", message);
-        public static void LogWarning(object message, Object context = null) => Write("WARN: ", message);
-        public static void LogError(object message, Object context = null) => Write("ERROR: ", message);
-        public static void LogException(Exception exception, Object context = null) => Write("ERROR: ", exception);
+        public static void Log(object message) => Write("", message);
+        public static void LogWarning(object message) => Write("WARN: ", message);
+        public static void LogError(object message) => Write("ERROR: ", message);
+        public static void LogException(Exception exception) => Write("ERROR: ", exception);
 
         static void Write(string prefix, object message)
         {
@@ -34,7 +34,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float time => (float)Engine.clock;
         public static float realtimeSinceStartup => (float)Engine.realClock;
-        public static int frameCount => Engine.frame;
     }
 
     /// <summary>
@@ -93,12 +92,6 @@ namespace UnityEngine
             D.Strings.Remove(key);
         }
 
-        public static void DeleteAll()
-        {
-            _ = D;
-            data = new Store();
-        }
-
         public static void Save()
         {
             var store = D;
@@ -108,13 +101,8 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
-
     public static class Application
     {
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static string loadedLevelName { get; internal set; } = "";
-
         public static void Quit() => Engine.QuitRequested = true;
         public static void OpenURL(string url) => Engine.OpenedUrls.Add(url);
 
@@ -128,7 +116,6 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, AudioClip> clips = new Dictionary<string, AudioClip>();
 
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         /// <summary>
@@ -163,7 +150,7 @@ namespace UnityEngine
         public override string ToString() => text;
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
@@ -181,44 +168,25 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A screen 1280 pixels high with Engine.Aspect; no physical size, so dpi is 0 as Unity gives when unknown.
+    /// No physical size, so dpi is 0 as Unity gives when unknown.
     /// </summary>
     public static class Screen
     {
-        public static int height => 1280;
-        public static int width => (int)Math.Round(height * Engine.Aspect);
         public static float dpi => 0f;
     }
 
-    public class AudioClip : Object
-    {
-        public float length => 0f;
-    }
+    public class AudioClip : Object { }
 
     /// <summary>
-    /// Keeps the play state; a clip plays for its length (placeholder clips have none) unless it loops.
+    /// Keeps the settings; playing makes no sound.
     /// </summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f;
-        public bool loop, mute;
-        double started = -1;
+        public bool loop;
 
-        public bool isPlaying => started >= 0 && clip && (loop || Engine.clock < started + clip.length / Math.Max(Math.Abs(pitch), 1e-3f));
-
-        public void Play() => started = Engine.clock;
-        public void Play(AudioClip clip)
-        {
-            this.clip = clip;
-            Play();
-        }
-        public void Stop() => started = -1;
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (!clip) Debug.LogWarning("PlayOneShot was called with a null AudioClip.");
-        }
+        public void Play() { }
     }
 
     /// <summary>
@@ -269,20 +237,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0, m_Type1, m_Type2;
-        public RequireComponent(Type type, Type type2 = null, Type type3 = null) { m_Type0 = type; m_Type1 = type2; m_Type2 = type3; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public AddComponentMenu(string menuName) { }
+        public RangeAttribute(float min, float max) { }
     }
 }

@@ -31,14 +31,10 @@ public class tk2dSprite : MonoBehaviour
 
 public class tk2dTextMesh : MonoBehaviour
 {
-    string value;
-
     public Color color { get; set; } = Color.white;
-    public string text { get { return value; } set { this.value = value; Committed = false; } }
-    // True once Commit has run after the last change of text.
-    public bool Committed { get; private set; }
+    public string text { get; set; }
 
-    public void Commit() { Committed = true; }
+    public void Commit() { }
 }
 
 public class tk2dButton : MonoBehaviour { }
