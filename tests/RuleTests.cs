@@ -379,3 +379,24 @@ public class AdRules : Fresh
         Assert.Equal(5, results.Count);
     }
 }
+
+public class AnalyticsRules : Fresh
+{
+    [Fact]
+    public void PlayTimesAreSentInTheirBucketsAndOddDataIsRefused()
+    {
+        FlurrySudoku.SendPlayTime(SudokuBoard.DIFFICULTY.EASY, 45);
+        FlurrySudoku.SendPlayTime(SudokuBoard.DIFFICULTY.HARD, 20);
+        FlurrySudoku.SendPlayTime(SudokuBoard.DIFFICULTY.EXPERT, 2000);
+        FlurrySudoku.SendPlayTime(SudokuBoard.DIFFICULTY.EASY, 0);
+        FlurrySudoku.SendLog("Odd", "key");
+        Assert.Equal(new[]
+        {
+            "Flurry event Play_EASY_AvgTime {PlayTimeAvg=40~60sec}",
+            "Flurry event Play_HARD_AvgTime {PlayTimeAvg=0~20sec}",
+            "Flurry event Play_EXPERT_AvgTime {PlayTimeAvg=1800~sec}",
+        }, Engine.Log.Where(l => l.StartsWith("Flurry")));
+        Assert.Contains(Engine.Log, l => l.Contains("PlayTime is zero."));
+        Assert.Contains(Engine.Log, l => l.Contains("must have pair values"));
+    }
+}
