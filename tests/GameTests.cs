@@ -314,6 +314,7 @@ public class PlayJobs : Play
         Fill(Empty());
         Do("pause");
         Assert.Equal(Sudoku.Puzzle.Count(n => n != 0), PlayerPrefs.GetString("puzzle").Count(c => c != '0'));
+        Assert.Contains("ACRA error report for GUID " + PlayerPrefs.GetString("ACRAGUID"), Engine.Log);
         Do("resume");
         int cell = Empty();
         Do("tap " + Cell(cell), "tap Number" + Wrong(cell));
