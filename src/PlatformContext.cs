@@ -1,6 +1,5 @@
-using System.Text.Json;
-using System.Text.Json.Serialization;
 using UnityEngine;
+using JsonFx.Json;
 
 /// <summary>
 /// App name, bundle and store settings, read from Resources "PlatformSettings".
@@ -22,8 +21,6 @@ public class PlatformContext
     // Reads a JSON text asset into public fields; enums are written by name.
     internal static T Read<T>(string name)
     {
-        var options = new JsonSerializerOptions { IncludeFields = true };
-        options.Converters.Add(new JsonStringEnumConverter());
-        return JsonSerializer.Deserialize<T>(Resources.Load<TextAsset>(name).text, options);
+        return JsonReader.Deserialize<T>(Resources.Load<TextAsset>(name).text);
     }
 }

@@ -7,12 +7,9 @@ namespace PriveLio.Promotion
 	/// </summary>
 	public class AdControl
 	{
-		public float MixAudioVolume { get; private set; }
-
 		public void SetMixAudioVolume(float volume)
 		{
-			MixAudioVolume = Mathf.Clamp01(volume);
-			AudioListener.volume = 1f - MixAudioVolume;
+			AudioListener.volume = 1f - Mathf.Clamp01(volume);
 		}
 	}
 }
