@@ -101,6 +101,7 @@ public static class StoreService
 								if (shouldGain) {
 									Debug.Log("UncleBill.UpdateInventory.. Restoring : " + item.name);
 									Wallet.Gain(item, "restore");
+									Wallet.Save();
 								}
 							}
 							else {

@@ -177,7 +177,7 @@ public static class Sudoku {
       PlayerPrefs.DeleteKey("playTime");
       PlayerPrefs.DeleteKey("timeBonus");
       PlayerPrefs.DeleteKey("score");
-      PlayerPrefs.DeleteKey("mistake");
+      PlayerPrefs.DeleteKey("mistakes");
       PlayerPrefs.Save();
    }
 }

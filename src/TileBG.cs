@@ -68,10 +68,6 @@ public class TileBG : MonoBehaviour {
 
    public void RemoveMemo(int number) {
 
-      // When the AutoRemoveNotes option is off, removal does nothing.
-      if (!Option.AutoRemoveNotes)
-         return;
-
       _memo.Remove (number);
       _memo.Sort ();
 

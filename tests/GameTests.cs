@@ -470,7 +470,7 @@ public class PopupJobs : Play
 
         NewGame("Easy");
         int cell = Empty();
-        Do("tap " + Cell(cell), "tap ZNoteBTN", "tap Number1", "tap Number1", "tap ZNoteBTN", "tap Number" + Sudoku.Solution[cell]);
+        Do("tap " + Cell(cell), "tap ZNoteBTN", "tap Number1", "tap Number2", "tap Number2", "tap ZNoteBTN", "tap Number" + Sudoku.Solution[cell]);
         Assert.Equal("1", Sudoku.Memos[cell]);
         Assert.DoesNotContain("*", Screen.Split("notes):")[1].Split("misses")[0]);
     }

@@ -161,6 +161,7 @@ public class PuzzleRules : Fresh
 
         Sudoku.DeleteSavedGame();
         Assert.False(Sudoku.HasSavedGame);
+        Assert.False(PlayerPrefs.HasKey("mistakes"));
         Assert.False(Sudoku.LoadSavedGame());
     }
 
@@ -334,6 +335,7 @@ public class StoreRules : Fresh
         BillingPlugin.ApproveNextPurchaseForTest();
         Assert.True(Buy("adfree"));
         Wallet.Get("adfree").count = 0;
+        Wallet.Save();
         for (int i = 0; i < 2; i++)
         {
             StoreService.ProcessRestoreAllPurchases(ok => result = ok);
@@ -343,6 +345,9 @@ public class StoreRules : Fresh
             Assert.Equal(1, Wallet.GetItemCount("adfree"));
         }
         Assert.Equal(1, PlayerPrefs.GetInt("PriveLioPlatform.UncleBill.Restored"));
+        var restarted = new WalletInstance(Context.UncleBill);
+        restarted.Load();
+        Assert.Equal(1, restarted.GetItemCount("adfree"));
     }
 }
 
