@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Holoville.HOTween;
 using PriveLio;
 using PriveLio.Promotion;
@@ -1334,10 +1335,11 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 
     private int GetPoint(int tileIndex, int tileNumber)
     {
-        List<int> completeTiles = new TileFamily(tileIndex).GetCompleteTiles(Sudoku.Puzzle);
-        // Complete tiles come in groups of nine per finished family, so dividing by 9 yields the
-        // number of completed families.
-        int completedFamilyCount = completeTiles.Count / 9;
+        TileFamily family = new TileFamily(tileIndex);
+        List<int> completeTiles = family.GetCompleteTiles(Sudoku.Puzzle);
+        // A tile shared by two finished families is listed once, so each row, column and box whose
+        // nine tiles are all listed is counted instead.
+        int completedFamilyCount = new[] { family.row, family.col, family.cube }.Count(group => group.All(completeTiles.Contains));
         int completeBonus = completedFamilyCount * 255;
 
         // Base points are the placed digit times the current multiplier, plus 255 for each row,

@@ -254,6 +254,30 @@ public class PlayJobs : Play
     }
 
     [Fact]
+    public void APlacementScoresItsDigitTimesTheBonusAnd255ForEachRowColumnAndBoxItCompletes()
+    {
+        NewGame("Easy");
+        // Fills the other empty cells of the groups, then the cell itself, which completes them all.
+        void Last(int cell, params int[][] groups)
+        {
+            foreach (int i in groups.SelectMany(g => g).Where(i => i != cell && Sudoku.Puzzle[i] == 0).ToList())
+                Fill(i);
+            Do("tap " + Cell(cell));
+            int score = Sudoku.Score, bonus = Sudoku.TimeBonus;
+            Do("tap Number" + Sudoku.Solution[cell]);
+            Assert.Equal(score + Sudoku.Solution[cell] * bonus + groups.Length * 255, Sudoku.Score);
+        }
+
+        int first = Enumerable.Range(0, 81).First(i => Sudoku.Puzzle[i] == 0
+            && new TileFamily(i).col.Any(j => Sudoku.Puzzle[j] == 0 && j / 27 != i / 27));
+        var family = new TileFamily(first);
+        Last(first, family.row, family.cube);
+        int second = family.col.First(j => Sudoku.Puzzle[j] == 0);
+        family = new TileFamily(second);
+        Last(second, family.row, family.col, family.cube);
+    }
+
+    [Fact]
     public void NotesAreToggledOnAnEmptyCellAndClearedWhenItIsFilled()
     {
         NewGame("Easy");
