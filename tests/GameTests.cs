@@ -54,9 +54,12 @@ public abstract class Play : IDisposable
         return Enumerable.Range(0, 81).Where(i => Sudoku.Puzzle[i] == 0).ElementAt(nth);
     }
 
+    /// <summary>
+    /// A digit other than the cell's solution whose button still shows: fewer than nine of it stand on the board.
+    /// </summary>
     protected static int Wrong(int index)
     {
-        return Sudoku.Solution[index] % 9 + 1;
+        return Enumerable.Range(1, 9).First(n => n != Sudoku.Solution[index] && Sudoku.Puzzle.Count(p => p == n) < 9);
     }
 
     protected void NewGame(string level)
