@@ -263,7 +263,7 @@ public class PlayJobs : Play
         // Fills the other empty cells of the groups, then the cell itself, which completes them all.
         void Last(int cell, params int[][] groups)
         {
-            foreach (int i in groups.SelectMany(g => g).Where(i => i != cell && Sudoku.Puzzle[i] == 0).ToList())
+            foreach (int i in groups.SelectMany(g => g).Distinct().Where(i => i != cell && Sudoku.Puzzle[i] == 0).ToList())
                 Fill(i);
             Do("tap " + Cell(cell));
             int score = Sudoku.Score, bonus = Sudoku.TimeBonus;
