@@ -383,6 +383,22 @@ public class AdRules : Fresh
         Context.BADManager.ShowAd("NOWHERE", true, results.Add);
         Assert.Equal(5, results.Count);
     }
+
+    [Fact]
+    public void OnlyAVideoThatPlaysToTheEndCountsAsWatched()
+    {
+        Context.BADControl = new PriveLio.Promotion.AdControl();
+        var zone = new PriveLio.Promotion.Zone();
+        var results = new List<bool>();
+        var played = PriveLio.Promotion.VideoAd.Create("UnityAds", "", "");
+        var failed = PriveLio.Promotion.VideoAd.Create("UnityAds", "", "");
+        played.Show(zone, results.Add);
+        failed.Show(zone, results.Add);
+        Engine.Run(2);
+        Assert.Equal(new[] { false, true }, results);
+        Assert.Equal(PriveLio.Promotion.VideoAd.State.Wrong, failed.GetState());
+        Assert.Equal(PriveLio.Promotion.VideoAd.State.Completed, played.GetState());
+    }
 }
 
 public class AnalyticsRules : Fresh

@@ -268,10 +268,9 @@ namespace PriveLio.Promotion
 				yield return null;
 			}
 			
-			// On timeout the status goes straight back to Init, with no 30 s wait before the next
-			// load.
+			// On timeout the load fails, and the order is re-armed 30 s later like any failed load.
 			if((Time.realtimeSinceStartup - startTime) > 60.0f) {
-				ChangeStatus(Status.Init);
+				ChangeStatus(Status.LoadFailed);
                 loadFailCnt ++;
 				Platform.SafeCallback(callback, false);
 			} else {

@@ -16,9 +16,9 @@ namespace PriveLio.Promotion {
 
 		public AppLovinInterstitialImpl(string appKey) : base() {
             Debugger.Log("AppLovinInterstitialImpl.ctor with " + appKey);
-            Debugger.Assert(instance == null, "AppLovinInterstitialImpl.ctor instance is not null");
-            // Only the first constructor creates the manager; later instances share it and its
-            // key.
+            Debugger.Assert(instance == null || AppLovinManager.appKey == appKey, "AppLovinInterstitialImpl.ctor appKey differs");
+            // Only the first constructor creates the manager; later instances share it and must
+            // pass its key.
             if (instance != null) return;
             
             GameObject gameObject = new GameObject();
@@ -62,6 +62,12 @@ namespace PriveLio.Promotion {
             };
 
             if (AppLovin.HasPreloadedInterstitial()) AppLovin.ShowInterstitial();
+            else {
+                // Nothing to show: the callbacks are dropped and the ad closes at once.
+                AppLovinManager.shownCallback = null;
+                AppLovinManager.closeCallback = null;
+                Platform.SafeCallback(onClose);
+            }
 		}
 	}
 }

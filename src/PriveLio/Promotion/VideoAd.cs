@@ -40,10 +40,10 @@ namespace PriveLio.Promotion
 		{
             Debugger.Assert(callback != null, "VideoAd.Show callback is null");
 			ShowOptions options = new ShowOptions();
-			// Any result other than Skipped ends as Completed, so the callback gets true unless
-			// the viewer skipped.
+			// Only a finished video ends as Completed, so the callback gets true only when it was
+			// watched; a skip is Skipped and a failed show Wrong.
 			options.resultCallback = (ShowResult result) => {
-                SetState(result == ShowResult.Skipped ? State.Skipped : State.Shown);
+                SetState(result == ShowResult.Finished ? State.Shown : result == ShowResult.Skipped ? State.Skipped : State.Wrong);
                 if (currentState == State.Shown)
                     SetState (State.Completed);
 
