@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using PriveLio;
 
 public class ACRAHelper : MonoBehaviour
@@ -28,7 +29,7 @@ public class ACRAHelper : MonoBehaviour
 		appID = NativeInterface.GetBundleIdentifier ();
 
 		if (PlayerPrefs.HasKey ("CRMFinishDate")) {
-			crmDay = DateTime.Parse (PlayerPrefs.GetString ("CRMFinishDate"));
+			crmDay = DateTime.Parse (PlayerPrefs.GetString ("CRMFinishDate"), CultureInfo.InvariantCulture);
 			var now = DateTime.Now;
 			
 			// Reports stop once the stored date has passed. That date is written only on first
@@ -40,9 +41,10 @@ public class ACRAHelper : MonoBehaviour
 			}
 		} else {
 			enableSendCRMLog = true;
-			// The date is written with ToString and read back with DateTime.Parse.
+			// The date is written and read back in the invariant culture, so a change of the
+			// device's language or region between launches reads it the same.
 			crmDay = DateTime.Now.AddDays (3);
-			PlayerPrefs.SetString ("CRMFinishDate", crmDay.ToString ());
+			PlayerPrefs.SetString ("CRMFinishDate", crmDay.ToString (CultureInfo.InvariantCulture));
 		}
 	
 

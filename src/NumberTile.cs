@@ -30,7 +30,7 @@ public class NumberTile : MonoBehaviour
    		// Captured once at Awake; Reset returns the tile to these values after moves or rotations.
    		this.orgPosition = this.transform.localPosition;
    		this.particleOffset = orgPosition;
-   		this.orgAngle  = this.transform.eulerAngles;
+   		this.orgAngle  = this.transform.localEulerAngles;
    	}
       	
   	/// <summary>

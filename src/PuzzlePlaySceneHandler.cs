@@ -80,6 +80,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
     private INPUT_STATE inputState;
 
     private bool _nowPlaying;
+    private float lastTimerTime;
     private bool isTouchButton;
     private bool isTouchHint;
     private int touchCnt;
@@ -285,6 +286,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
             Invoke("OnGameComplete", 2.0f);
         }
 
+        lastTimerTime = Sudoku.PlayTime;
         // Shows the saved time at once, since UpdateTimer first fires after 0.5s and skips while
         // not playing.
         TimeSpan t = TimeSpan.FromSeconds(Sudoku.PlayTime);
@@ -480,7 +482,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
             if (tileSet[i].gameObject.activeSelf) tileSet[i].TurnCircle();
         }
         // The tip path does not set the playing flag itself; OnCloseTipPopup does that when the
-        // popup closes.
+        // popup closes, or ShowTipPopup when another popup keeps the tip from showing.
         if (showTip && (Sudoku.Difficulty.ToString().Equals("FLASH") || Sudoku.Difficulty.ToString().Equals("EASY")))
         {
             Invoke("ShowTipPopup", 0.8f);
@@ -493,7 +495,11 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 
     private void ShowTipPopup()
     {
-        if (Scene.IsPopupOpen()) return;
+        if (Scene.IsPopupOpen())
+        {
+            FlagNowPlaying();
+            return;
+        }
 
         Scene.ShowPopup("TipPopup", TIP_CASE.ON_START, OnCloseTipPopup);
     }
@@ -506,6 +512,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
     public void OnLeaveScene()
     {
         // Pending invokes would otherwise fire after the scene is gone.
+        CancelInvoke("OnGameComplete");
         CancelInvoke("ShowResult");
         CancelInvoke("ShowTipPopup");
         CancelInvoke("UpdateTimer");
@@ -1717,14 +1724,14 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         this.timer.text = answer;
         this.timer.Commit();
 
-        // Fires on whole seconds divisible by 34, so the multiplier drops at 34s, 68s, 102s and so
-        // on. PlayTime must exceed 1 so the very first ticks never count. The timer is polled
-        // every 1.0s while PlayTime advances by frame deltas, so a given multiple can be skipped
-        // or hit twice depending on tick timing.
-        if (Sudoku.PlayTime > 1 && (int)Sudoku.PlayTime % DECREASE_TIME_BONUS_INTERVAL == 0)
+        // Fires when PlayTime has passed a multiple of 34s since the last tick, so the multiplier
+        // drops once at 34s, 68s, 102s and so on, however the 1.0s ticks fall against PlayTime,
+        // which advances by frame deltas and stands still while play is paused.
+        if ((int)Sudoku.PlayTime / DECREASE_TIME_BONUS_INTERVAL > (int)lastTimerTime / DECREASE_TIME_BONUS_INTERVAL)
         {
             DecreaseTimeBonus();
         }
+        lastTimerTime = Sudoku.PlayTime;
     }
 
     private void UpdateNoteButton()

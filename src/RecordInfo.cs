@@ -6,6 +6,7 @@ public class RecordInfo : MonoBehaviour
 	private TextMesh topScore;
 	private TextMesh bestRun;
 	private TextMesh bestTime;
+	private Color topScoreColor;
 
     public QQWing.SudokuBoard.DIFFICULTY difficulty = QQWing.SudokuBoard.DIFFICULTY.UNKNOWN;
 
@@ -15,6 +16,7 @@ public class RecordInfo : MonoBehaviour
 		topScore = transform.Find("BestScore/Value").GetComponent<TextMesh>();
 		bestRun  = transform.Find("BestRun/Value").GetComponent<TextMesh>();
 		bestTime = transform.Find("BestTime/Value").GetComponent<TextMesh>();
+		topScoreColor = topScore.color;
     }
 
     public void UpdateRecord() 
@@ -41,6 +43,7 @@ public class RecordInfo : MonoBehaviour
             }
             else
             {
+                topScore.color = topScoreColor;
                 topScore.text = record.TopScore.ToString("#,##0");
                 bestRun.text  = record.BestRunCount.ToString();
                 

@@ -56,7 +56,6 @@ public class TipPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
             return;
 
         Sound.Play("01-menu");
-        Page(page).gameObject.SetActive(false);
         tips.ToggleNext(forward);
         page += forward ? 1 : -1;
         UpdateButtons();

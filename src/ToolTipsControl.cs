@@ -25,9 +25,11 @@ public class ToolTipsControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// There is no bounds check. Going past the last page or before the first fails in the lookup.
+	/// Hides the page shown and shows the next or previous one. There is no bounds check. Going
+	/// past the last page or before the first fails in the lookup.
 	/// </summary>
 	public void ToggleNext(bool foward = true) {
+		transform.Find(string.Format("{0}Page", currentPage + 1)).gameObject.SetActive(false);
 		if (foward) currentPage++;
 		else currentPage--;
 

@@ -529,6 +529,8 @@ public class PopupJobs : Play
         Assert.Contains("buttons: NextBTN, CloseBTN", Screen);
         Do("tap NextBTN");
         Assert.Contains("PrevBTN", Screen);
+        Assert.Contains("Tips/2Page", Screen);
+        Assert.DoesNotContain("Tips/1Page", Screen);
         Do("tap CloseBTN", "wait 2");
         Assert.True(Sudoku.PlayTime >= 2);
     }
