@@ -153,8 +153,6 @@ public class SudokuManager : Singleton<SudokuManager> {
       if (!IsValidPuzzle())
          return;
 
-      int _difficulty = (int)Difficulty;
-
       PlayerPrefs.SetInt("paused_difficulty", (int)Difficulty);
       PlayerPrefs.SetInt("hint", _hintCount);
       PlayerPrefs.SetString("puzzle", BoardToString(sudokuBoard.puzzle));
@@ -307,7 +305,7 @@ public class SudokuManager : Singleton<SudokuManager> {
    /// Worker thread entry. param is the boxed difficulty passed to Thread.Start.
    /// </summary>
    void GenerateSudoku(System.Object param) {
-      SudokuBoard.DIFFICULTY difficulty = (SudokuBoard.DIFFICULTY)(int)param;
+      SudokuBoard.DIFFICULTY difficulty = (SudokuBoard.DIFFICULTY)param;
       SingleGameGenerate(difficulty);
    }
 
@@ -384,7 +382,7 @@ public class SudokuManager : Singleton<SudokuManager> {
    }
 
    bool CopyToBoard(int[] levels,string type) {
-      for (int i = 0; i < 81; i++) {
+      for (int i = 0; i < SudokuBoard.BOARD_SIZE; i++) {
          if(type.Contains("Puzzle")) Puzzle[i] = levels[i];
          else Solution[i] = levels[i];
       }
