@@ -6,7 +6,6 @@ using System.Linq;
 using Holoville.HOTween;
 using PriveLio;
 using PriveLio.Promotion;
-using PriveLio.Diagnostics;
 
 public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 {
@@ -126,7 +125,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 
         // Aspect at or below 0.6 means a tall, narrow screen; the new theme is shifted down on
         // those.
-        if (cam.aspect <= (0.6))
+        if (cam.aspect <= 0.6)
         {
             newTheme.transform.localPosition = new Vector3(0, -23, -1);
         }
@@ -147,8 +146,8 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
             float bottomLineYPos = bottomLine.transform.localPosition.y * -1;
             // Converts the banner height from screen pixels to native-resolution units before
             // subtracting it from the free height below the bottom line.
-            float fixedBottomLineY = (screenResolutionHeight - bottomLineYPos - AdManager.GetBannerHeightInPixel() * (nativeResolution.y / cam2d.TargetResolution.y));
-            if (cam.aspect > (0.6))
+            float fixedBottomLineY = screenResolutionHeight - bottomLineYPos - AdManager.GetBannerHeightInPixel() * (nativeResolution.y / cam2d.TargetResolution.y);
+            if (cam.aspect > 0.6)
             {
                 if (fixedBottomLineY > 72)
                 {
@@ -181,7 +180,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
             numbersLine3.SetActive(true);
             noteButton = noteButton3;
         }
-        else if (cam.aspect > (0.6))
+        else if (cam.aspect > 0.6)
         {
             for (var i = 1; i <= 9; i++)
             {
@@ -227,8 +226,8 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         // hintButton and noteButton chosen here.
         ChangeUI();
         InitNumberLine();
-        // The parameter is expected to be a boxed int; another boxed type throws on the unbox.
-        GAME_MODE mode = (GAME_MODE)((int)param);
+        // The parameter is expected to be a boxed GAME_MODE; another boxed type throws on the unbox.
+        GAME_MODE mode = (GAME_MODE)param;
         int hintCount = GetHintCount();
 
         Messenger.AddListener("ESCAPE", OnEscape);
@@ -855,7 +854,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
             newPosition.z = numbers[i].orgPosition.z;
             numbers[i].FadeIn(0.3f);
             numbers[i].transform.localPosition = newPosition;
-            numbers[i].transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+            numbers[i].transform.localScale = Vector3.one;
         }
     }
 
@@ -960,8 +959,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
     {
         _nowPlaying = false;
         Sound.Play("15-pause");
-        string scene = "PuzzlePlayScene";
-        Scene.ShowPopup("SettingPopup", scene, delegate (object close) { _nowPlaying = true; });
+        Scene.ShowPopup("SettingPopup", "PuzzlePlayScene", delegate (object close) { _nowPlaying = true; });
     }
 
     private void ChangeTheme()
@@ -1023,7 +1021,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
                 UpdateHintCount();
                 UpdateHintButton();
 
-                PriveLio.GameObjectExt.Round(markedNumberTile.gameObject, 1, 1f, true);
+                markedNumberTile.gameObject.Round(1, 1f, true);
                 // The mark is shown just after the 1-second round animation ends.
                 markedNumberTile.Invoke("ShowMark", 1.01f);
                 Sound.Play("18-hintAlarm", 0.5f, 1f, false);
@@ -1230,7 +1228,6 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
             }
             else
             {
-                Debugger.Assert(true);
                 tileSet[tileBG.Index].gameObject.SetActive(true);
                 tileSet[tileBG.Index].Reset(Sudoku.Puzzle[i]);
             }
@@ -1405,10 +1402,10 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
     {
         Vector3 tilePos = tileBG.transform.position;
         tilePos.z -= 5;
-        float stubRotationZ = numberButton.transform.parent.transform.localEulerAngles.z;
+        float numberTileRotationZ = numberButton.transform.parent.localEulerAngles.z;
 #region TILEMATCH TWEEN
         Tile sameIndexTile = null;
-        NumberTile tilePosNumberTile = numberButton.transform.parent.GetComponent<NumberTile>();
+        NumberTile numberTile = numberButton.transform.parent.GetComponent<NumberTile>();
         Sequence numberScaleSeq = new Sequence();
         if (isCorrectNumber)
         {
@@ -1416,16 +1413,16 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
             sameIndexTile.ActiveLater();
             sameIndexTile.Reset(int.Parse(numberButton.name));
         }
-        numberScaleSeq.Append(HOTween.To(numberButton.transform.parent.transform, 0.30f, "position", tilePos));
+        numberScaleSeq.Append(HOTween.To(numberButton.transform.parent, 0.30f, "position", tilePos));
         numberScaleSeq.AppendInterval(0.10f);
-        numberScaleSeq.Append(HOTween.To(numberButton.transform.parent.transform, 0.10f, "rotation", Vector3.back * 40.0f));
+        numberScaleSeq.Append(HOTween.To(numberButton.transform.parent, 0.10f, "rotation", Vector3.back * 40.0f));
         // The extra rotate-back step runs only when the button's row is rotated by less than 100
         // degrees.
-        if (stubRotationZ < 100.0f)
+        if (numberTileRotationZ < 100.0f)
         {
-            numberScaleSeq.Append(HOTween.To(numberButton.transform.parent.transform, 0.1f, "rotation", Vector3.zero));
+            numberScaleSeq.Append(HOTween.To(numberButton.transform.parent, 0.1f, "rotation", Vector3.zero));
         }
-        Vector3 tilePosition = tilePosNumberTile.orgPosition;
+        Vector3 tilePosition = numberTile.orgPosition;
         // The button returns at raised depth when a Reverse-mode digit is still selected.
         if (inputCellNumber > 0 || PlayerPrefs.GetString("InputMode", "Normal").Equals("Reverse"))
         {
@@ -1433,20 +1430,20 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         }
         if (isCorrectNumber)
         {
-            numberScaleSeq.Append(HOTween.To(numberButton.transform.parent.transform, 0.1f, "localEulerAngles", tilePosNumberTile.orgAngle));
-            numberScaleSeq.Append(HOTween.To(numberButton.transform.parent.transform, 0.0f, "localPosition", tilePosition));
+            numberScaleSeq.Append(HOTween.To(numberButton.transform.parent, 0.1f, "localEulerAngles", numberTile.orgAngle));
+            numberScaleSeq.Append(HOTween.To(numberButton.transform.parent, 0.0f, "localPosition", tilePosition));
             numberScaleSeq.AppendInterval(0.10f);
             // Runs immediately when the sequence is built, not when the tween finishes.
             this.OnCorrectTileMatch(sameIndexTile, numberButton, tileBG, gainPoint);
             List<int> completeTiles = new TileFamily(tileBG.Index).GetCompleteTiles(Sudoku.Puzzle);
 
-            numberScaleSeq = GetTiles(numberScaleSeq, completeTiles);
+            numberScaleSeq = InsertCompleteTileTweens(numberScaleSeq, completeTiles);
         }
         else
         {
-            numberScaleSeq.Append(HOTween.To(numberButton.transform.parent.transform, 0.1f, "localPosition", tilePosition));
+            numberScaleSeq.Append(HOTween.To(numberButton.transform.parent, 0.1f, "localPosition", tilePosition));
             numberScaleSeq.AppendInterval(0.10f);
-            numberScaleSeq.Append(HOTween.To(numberButton.transform.parent.transform, 0.1f, "localEulerAngles", tilePosNumberTile.orgAngle));
+            numberScaleSeq.Append(HOTween.To(numberButton.transform.parent, 0.1f, "localEulerAngles", numberTile.orgAngle));
             this.OnWrongTileMatch(numberButton);
         }
         numberScaleSeq.Play();
@@ -1456,7 +1453,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 
     private void OnCorrectTileMatch(Tile tile, GameObject numberButton, TileBG tileBG, int gainPoint)
     {
-        Invoke("SoundSwitch2", 0.5f);
+        Invoke("SoundRight", 0.5f);
         numberButton.GetComponent<tk2dUIItem>().enabled = true;
         ShowScoreEffect(tileBG.gameObject.transform.position, gainPoint, 0.5f);
         if (Option.AutoSelectBlock)
@@ -1624,7 +1621,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         KHUtil.Fade(timeBonusEffect.GetComponent<tk2dTextMesh>(), false, 1.0f, true);
     }
 
-    private Sequence GetTiles(Sequence seq, List<int> completeTiles)
+    private Sequence InsertCompleteTileTweens(Sequence seq, List<int> completeTiles)
     {
         if (completeTiles != null && completeTiles.Count > 0)
         {
@@ -1836,8 +1833,8 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 
     }
     /// <summary>
-    /// Sound is limited to one play per 0.1s so a drag across cells does not stack sounds; BSOn
-    /// re-enables it.
+    /// Sound is limited to one play per 0.1s so a drag across cells does not stack sounds;
+    /// ButtonSoundOn re-enables it.
     /// </summary>
     private void SoundSwitch(bool isTileBG)
     {
@@ -1849,13 +1846,13 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
             else
                 Sound.Play("05-block");
             // Re-enables button sound after the short cooldown.
-            Invoke("BSOn", 0.1f);
+            Invoke("ButtonSoundOn", 0.1f);
         }
         else
         {
         }
     }
-    private void BSOn()
+    private void ButtonSoundOn()
     {
         this.buttonSound = true;
     }
@@ -1863,7 +1860,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
     {
         Sound.Play("08-line");
     }
-    private void SoundSwitch2()
+    private void SoundRight()
     {
         Sound.Play("06-right");
     }
