@@ -238,8 +238,7 @@ public class IntroSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 			}
 		} else {
 			// Locked levels pass the difficulty name to the lock popup and never start a game.
-			string tmp = diff.ToString(); 
-			Scene.ShowPopup("LockPopup",tmp, null);
+			Scene.ShowPopup("LockPopup", diff.ToString(), null);
 		}
 	}
 	
@@ -373,8 +372,7 @@ public class IntroSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 	
 	void OnClick_Form_GameMenus_SettingBTN()
 	{
-		string from = "IntroScene";
-		Scene.ShowPopup( "SettingPopup", from, null );
+		Scene.ShowPopup( "SettingPopup", "IntroScene", null );
 		Sound.Play("01-menu");
 	}
 	
