@@ -32,7 +32,7 @@ public class ResultPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 
     Vector3 orgStampPos;
     Vector3 orgBtnMainPos;
-    Vector3 orgBtnRestarPos;
+    Vector3 orgBtnRestartPos;
     Vector3 orgBtnAdfreePos;
 
     int score;
@@ -54,7 +54,7 @@ public class ResultPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
     {
         orgStampPos = stamp.transform.localPosition;
         orgBtnMainPos = btnMain.transform.localPosition;
-        orgBtnRestarPos = btnRestart.transform.localPosition;
+        orgBtnRestartPos = btnRestart.transform.localPosition;
         orgBtnAdfreePos = btnAdfree.transform.localPosition;
     }
 	void Start()
@@ -106,7 +106,7 @@ public class ResultPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
         localPosition.x += 70f;
         btnMain.transform.localPosition = localPosition;
 
-        localPosition = orgBtnRestarPos;
+        localPosition = orgBtnRestartPos;
         localPosition.x += 70f;
         btnRestart.transform.localPosition = localPosition;
         
@@ -259,7 +259,7 @@ public class ResultPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
         var seq = new Holoville.HOTween.Sequence(parms);
         // All three tweens start at time 0 and run together for 1 s.
         seq.Append(Holoville.HOTween.HOTween.To(btnMain.transform, 1.0f, new Holoville.HOTween.TweenParms().Prop("localPosition", orgBtnMainPos).Ease(Holoville.HOTween.EaseType.EaseOutBack)));
-		seq.Insert(0, Holoville.HOTween.HOTween.To(btnRestart.transform, 1.0f, new Holoville.HOTween.TweenParms().Prop("localPosition", orgBtnRestarPos).Ease(Holoville.HOTween.EaseType.EaseOutBack)));
+		seq.Insert(0, Holoville.HOTween.HOTween.To(btnRestart.transform, 1.0f, new Holoville.HOTween.TweenParms().Prop("localPosition", orgBtnRestartPos).Ease(Holoville.HOTween.EaseType.EaseOutBack)));
 		seq.Insert(0, Holoville.HOTween.HOTween.To(btnAdfree.transform, 1.0f, new Holoville.HOTween.TweenParms().Prop("localPosition", orgBtnAdfreePos).Ease(Holoville.HOTween.EaseType.EaseOutBack)));
 		seq.Play();
 	}
@@ -363,7 +363,7 @@ public class ResultPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
         // Input is blocked until the purchase callback arrives.
         Scene.BlockWithMsg("Loading", Scene.PopupCamera);
         // Popup Scene이 끝나기전에, Wallet 변화에 관한 Callback을 받아서 Crash가 발생하는 문제 해결
-        StoreService.ProcessBuyItem(item, (bool succese) => 
+        StoreService.ProcessBuyItem(item, (bool success) => 
         {
             Scene.UnBlock(Scene.PopupCamera);
         });

@@ -28,9 +28,9 @@ public class ToolTipsControl : MonoBehaviour
 	/// Hides the page shown and shows the next or previous one. There is no bounds check. Going
 	/// past the last page or before the first fails in the lookup.
 	/// </summary>
-	public void ToggleNext(bool foward = true) {
+	public void ToggleNext(bool forward = true) {
 		transform.Find(string.Format("{0}Page", currentPage + 1)).gameObject.SetActive(false);
-		if (foward) currentPage++;
+		if (forward) currentPage++;
 		else currentPage--;
 
 		ShowToolTip( currentPage );

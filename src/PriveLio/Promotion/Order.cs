@@ -184,7 +184,7 @@ namespace PriveLio.Promotion
 			// Video readiness is polled by a coroutine instead of a load callback.
 			case AdManager.AdType.VideoAd:
 				Debugger.Assert(Context.BADManager != null, "Order.Load Context.BADManager is null");
-				Context.BADManager.StartCoroutine(CoCheckVideoAdAvailablity(callback));
+				Context.BADManager.StartCoroutine(CoCheckVideoAdAvailability(callback));
 				break;
 			case AdManager.AdType.Banner:
 				Banner.Load((bool success) => {
@@ -221,21 +221,19 @@ namespace PriveLio.Promotion
 			switch(adType) 
 			{
 			case AdManager.AdType.Interstitial:
-				Interstitial ads = Interstitial;
 				Platform.SetRecoverPoint("admanager");
 				// Going back to Init on close makes the order loadable again.
-				ads.Show(zone.GetCondition(), shownCallback, () => {
+				Interstitial.Show(zone.GetCondition(), shownCallback, () => {
 					Platform.SafeCallback(closeCallback);
 					ChangeStatus(Status.Init);
 				});
 				break;
 			case AdManager.AdType.VideoAd:
-				VideoAd videoAd = VideoAd;
 				Platform.SetRecoverPoint("admanager");
 				// shownCallback runs on the next frame, not inside this coroutine step.
 				if(shownCallback != null)
 					TaskManager.DoNextFrame(() => { shownCallback(); });
-				videoAd.Show(zone, (bool success) => {
+				VideoAd.Show(zone, (bool success) => {
 					Platform.SafeCallback(closeCallback);
 					ChangeStatus(Status.Init);
 				});
@@ -257,7 +255,7 @@ namespace PriveLio.Promotion
 				Context.BADManager.StartCoroutine(CoShow(zone, shownCallback, closeCallback));
 		}
 
-		IEnumerator CoCheckVideoAdAvailablity(System.Action<bool> callback)
+		IEnumerator CoCheckVideoAdAvailability(System.Action<bool> callback)
 		{
 			var videoAd = VideoAd;
 		
