@@ -226,7 +226,8 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         // hintButton and noteButton chosen here.
         ChangeUI();
         InitNumberLine();
-        // The parameter is expected to be a boxed GAME_MODE; another boxed type throws on the unbox.
+        // The parameter is expected to be a boxed GAME_MODE (a boxed int unboxes too); another
+        // boxed type throws on the unbox.
         GAME_MODE mode = (GAME_MODE)param;
         int hintCount = GetHintCount();
 
