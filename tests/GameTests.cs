@@ -171,7 +171,9 @@ public class MenuJobs : Play
             foreach (var transition in new ITransition[] { new DelayTransition(), new SpotlightTransition() })
             {
                 Scene.Transition = transition;
-                NewGame("Flash");
+                // The Delay transition takes no lock: a late puzzle can put the tip 2.8 s after the tap.
+                Do("tap FlashBTN", "wait 0.5");
+                CloseTip();
                 Do("tap BackBTN");
                 Assert.StartsWith("scene: IntroScene\n", Screen);
                 Assert.Single(Engine.RootObjects, r => r.name == "PuzzlePlayScene" || r.name == "IntroScene");
