@@ -23,9 +23,9 @@ public class TipPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 
         // The popup is reused, so whatever page was left open is hidden first.
         int count = 0;
-        for (; Page(count) != null; count++)
+        for (; tips.Page(count) != null; count++)
         {
-            Page(count).gameObject.SetActive(false);
+            tips.Page(count).gameObject.SetActive(false);
         }
         page = param == null ? count - 1 : 0;
         tips.ShowToolTip(page);
@@ -42,17 +42,12 @@ public class TipPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
         OnClickClose();
     }
 
-    Transform Page(int index)
-    {
-        return tips.transform.Find(string.Format("{0}Page", index + 1));
-    }
-
     /// <summary>
     /// ToolTipsControl.ToggleNext has no bound check, so a turn is offered only where a page is.
     /// </summary>
     void Turn(bool forward)
     {
-        if (Page(forward ? page + 1 : page - 1) == null)
+        if (tips.Page(forward ? page + 1 : page - 1) == null)
             return;
 
         Sound.Play("01-menu");
@@ -63,7 +58,7 @@ public class TipPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 
     void UpdateButtons()
     {
-        nextBTN.SetActive(Page(page + 1) != null);
+        nextBTN.SetActive(tips.Page(page + 1) != null);
         prevBTN.SetActive(page > 0);
     }
 

@@ -12,11 +12,18 @@ public class ToolTipsControl : MonoBehaviour
 	}
 
 	public void ShowToolTip(int page = 0) {
-		// The pages are found by child name ("1Page" for page 0), not through the pages array. A
-		// missing child throws.
-		GameObject popup = transform.Find(string.Format("{0}Page", page + 1)).gameObject;
+		// A missing child throws.
+		GameObject popup = Page(page).gameObject;
 		popup.SetActive(true);
 		currentPage = page;
+	}
+
+	/// <summary>
+	/// The pages are found by child name ("1Page" for page 0), not through the pages array; null
+	/// when there is no such page.
+	/// </summary>
+	public Transform Page(int page) {
+		return transform.Find(string.Format("{0}Page", page + 1));
 	}
 
 	public void HideTip() {
@@ -29,7 +36,7 @@ public class ToolTipsControl : MonoBehaviour
 	/// past the last page or before the first fails in the lookup.
 	/// </summary>
 	public void ToggleNext(bool forward = true) {
-		transform.Find(string.Format("{0}Page", currentPage + 1)).gameObject.SetActive(false);
+		Page(currentPage).gameObject.SetActive(false);
 		if (forward) currentPage++;
 		else currentPage--;
 
